@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class AimHUD : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

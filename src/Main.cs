@@ -1,0 +1,23 @@
+using System;
+using UnityEngine;
+using BxLib;
+using BxLib.BxNotf;
+using BxLib.BxAds;
+using BxLib.BxNotf.BxEvent;
+using BxLib.BxPurchase;
+
+
+public class Main : MonoBehaviour
+{
+	private void Awake()
+	{
+		Application.targetFrameRate = -1;
+	}
+	private void Start()
+	{
+		Configuration.Instance.loadData();
+		GuiManager.instance.ChangeScene("SceneMainMenu");
+		UnityEngine.Object[] objs = Resources.LoadAll("Sounds");
+		int i = 0;
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+ 
+[RequireComponent(typeof(TextMesh))]
+public class Reloading : MonoBehaviour {
+
+		
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using BxLib;
+
+public class SpawnManager : MonoBehaviour {
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

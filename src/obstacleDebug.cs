@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class obstacleDebug : MonoBehaviour { public bool showColliders = true;
+	public bool showBoundingBox = true;
+}

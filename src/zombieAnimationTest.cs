@@ -1,0 +1,7 @@
+using UnityEngine;
+
+using PathologicalGames;
+
+public class zombieAnimationTest : MonoBehaviour {
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+using PathologicalGames;
+
+[RequireComponent(typeof(ZombieController))]
+[ExecuteInEditMode]
+public class zombieDebug : MonoBehaviour {
+	
+}
