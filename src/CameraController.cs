@@ -155,6 +155,9 @@ public class CameraController : MonoBehaviour
 
      public void ShakeCamera(float duration, float magnitude, float speed)
      {
+		if (shakeCameraCoroutine != null)
+			StopCoroutine(shakeCameraCoroutine);
+		shakeCameraCoroutine = StartCoroutine(ShakeCameraRoutine(duration, magnitude, speed));
      }
 
 	 public IEnumerator ShakeCameraRoutine(float duration, float magnitude, float speed)

@@ -109,10 +109,10 @@ public class Configuration
 
     public void loadData()
     {
-        _turnMode = (eInputMode)PlayerPrefs.GetInt("TurnMode", (int)eInputMode.TILTING);
+        _turnMode = (eInputMode)PlayerPrefs.GetInt("TurnMode", (int)eInputMode.turnAccelerometer);
 		_inputMode.accelerateMode = (eInputMode)PlayerPrefs.GetInt("AccelerationMode", (int)eInputMode.AUTO);
-        _playerCarType = (ePlayerCarType)PlayerPrefs.GetInt("PlayerCar", (int)ePlayerCarType.CAR1);
-        _weaponType = (eWeaponType)PlayerPrefs.GetInt("Weapon", (int)eWeaponType.EAGLE_HAND);
+        _playerCarType = (ePlayerCarType)PlayerPrefs.GetInt("PlayerCar", (int)ePlayerCarType.CarF150);
+        _weaponType = (eWeaponType)PlayerPrefs.GetInt("Weapon", (int)eWeaponType.Machinegun);
         _weaponIndex = (int)PlayerPrefs.GetInt("Weapon", 0);
         _soundEnabled = PlayerPrefs.GetInt("Sound", 1) == 1 ? true : false;
         _musicEnabled = PlayerPrefs.GetInt("Music", 1) == 1 ? true : false;
@@ -205,23 +205,23 @@ public class Configuration
             AchievementTotalMetersCurrent = 0;
         }
 
-        if (_totalKills >= 10000)
+        if (_totalKills >= Common.AchievementValueTotalKills5)
         {
             AchievementTotalKillsCurrent = 5;
         }
-        else if (_totalKills >= 10000)
+        else if (_totalKills >= Common.AchievementValueTotalKills4)
         {
             AchievementTotalKillsCurrent = 4;
         }
-        else if (_totalKills >= 10000)
+        else if (_totalKills >= Common.AchievementValueTotalKills3)
         {
             AchievementTotalKillsCurrent = 3;
         }
-        else if (_totalKills >= 10000)
+        else if (_totalKills >= Common.AchievementValueTotalKills2)
         {
             AchievementTotalKillsCurrent = 2;
         }
-        else if (_totalKills >= 10000)
+        else if (_totalKills >= Common.AchievementValueTotalKills1)
         {
             AchievementTotalKillsCurrent = 1;
         }

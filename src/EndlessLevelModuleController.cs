@@ -53,7 +53,7 @@ public class EndlessLevelModuleController : ScriptableObject
 
             // The next module starts at the previous one's z plus goal distance, keeping
             // startPosition's x and y.
-            currentLevelGO = Instantiate(levelsToSpawn[nextLevelIndex], startPosition + Vector3.forward * (lastLevelController.transform.position.z + lastLevelController.goalDistance), Quaternion.identity) as GameObject;
+            currentLevelGO = Instantiate(levelsToSpawn[nextLevelIndex], new Vector3(startPosition.x, startPosition.y, lastLevelController.transform.position.z + lastLevelController.goalDistance), Quaternion.identity) as GameObject;
             currentLevelController = currentLevelGO.GetComponent<LevelModuleController>();
             Game.instance.playerCar.maxSpeed = currentLevelController.maxSpeed;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections;
 using BxLib.BxAds;
-using BxLib.BxLocalization;
 
 public class FirstScene : MonoBehaviour
 {

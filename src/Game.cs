@@ -927,10 +927,10 @@ public class Game : MonoBehaviour
         float check = playerCar.speedometer.Distance;
 
         _distance += check;
-        _achievements[(int)AchievementType.LA_h_MyLongestChain].quantity = Mathf.Max(_achievements[(int)AchievementType.LA_h_MyLongestChain].quantity, (int)playerCar.distanceWithoutPickUp);
-        _achievements[(int)AchievementType.LA_h_Survivor].quantity = Mathf.Max(_achievements[(int)AchievementType.LA_h_Survivor].quantity, (int)playerCar.distanceWithoutCrash);
+        _achievements[(int)AchievementType.metersWithOutPickup].quantity = Mathf.Max(_achievements[(int)AchievementType.metersWithOutPickup].quantity, (int)playerCar.distanceWithoutPickUp);
+        _achievements[(int)AchievementType.metersWithoutCrash].quantity = Mathf.Max(_achievements[(int)AchievementType.metersWithoutCrash].quantity, (int)playerCar.distanceWithoutCrash);
 
-        _achievements[(int)AchievementType.LA_h_KeepRunning].quantity += (int)check;
+        _achievements[(int)AchievementType.metersTotal].quantity += (int)check;
 
         _score += check * _pointsPerDistance;
 
@@ -989,9 +989,9 @@ public class Game : MonoBehaviour
             _checkIncrementalKills = 0;
         }
 
-        if (_achievements[(int)AchievementType.LA_h_ImIndestructible].quantity != _startCrashes)
+        if (_achievements[(int)AchievementType.crash].quantity != _startCrashes)
         {
-            _startCrashes = _achievements[(int)AchievementType.LA_h_ImIndestructible].quantity;
+            _startCrashes = _achievements[(int)AchievementType.crash].quantity;
             BxAds.GetInstance().GPUnlockIncrementalAchievement("CgkIj_-4_f8OEAIQGw", 1);
         }
     }

@@ -124,11 +124,11 @@ public class GlobalPool : MonoBehaviour {
         }
     }
 
-    public GameObject GetElement(GameObject prefab, bool getOnlyPooled)
+    public GameObject GetElement(GameObject prefab, bool getOnlyPooled = false)
     {
         return GetElement(prefab, Vector3.zero, Quaternion.identity, getOnlyPooled);
     }
-    public GameObject GetElement(GameObject prefab, Vector3 position, Quaternion rotation, bool getOnlyPooled)
+    public GameObject GetElement(GameObject prefab, Vector3 position, Quaternion rotation, bool getOnlyPooled = false)
     {
         Pool _pool;
         GameObject pooledObject = null;

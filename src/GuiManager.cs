@@ -165,13 +165,13 @@ public class GuiManager: MonoBehaviour {
             if (type == GUIType.HUD) {
                 if (BxLib.BxAds.BxAds.GetInstance().IsInGameBannerEnabled()) {
                     Game.instance.cameraController.camera.rect = new Rect(0, 0, 1, 0.915f);
-                    GUIs[(int)GUIType.HUDBanner].SetGuiActive(true);
+                    GUIs[(int)GUIType.HUDAds].SetGuiActive(true);
 
-                    GUIAnimationController guiAnim = GUIs[(int)GUIType.HUDBanner].GetComponent<GUIAnimationController>();
+                    GUIAnimationController guiAnim = GUIs[(int)GUIType.HUDAds].GetComponent<GUIAnimationController>();
                     if (guiAnim) {
                         yield return StartCoroutine(guiAnim.FadeInCoroutine(0.5f));
                     }
-                    GUIs[(int)GUIType.HUDBanner].inputActive = true;
+                    GUIs[(int)GUIType.HUDAds].inputActive = true;
                 } else {
                     GUIs[(int)GUIType.HUD].SetGuiActive(true);
 

@@ -1,10 +1,7 @@
 using System;
 using UnityEngine;
 using BxLib;
-using BxLib.BxNotf;
 using BxLib.BxAds;
-using BxLib.BxNotf.BxEvent;
-using BxLib.BxPurchase;
 
 
 public class Main : MonoBehaviour

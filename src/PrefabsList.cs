@@ -1,18 +1,5 @@
 using UnityEngine;
 
-public enum eEffectType {
-	nitro,
-	electroWheel,
-	eletroFloor,
-	explosionParticle,
-	smoke,
-	coin,
-	ricoshet,
-	harpoon,
-    muzzleFlash,
-    zomDeath
-}
-
 [ExecuteInEditMode]
 public class PrefabsList : MonoBehaviour {
 	[SerializeField]private GameObject[] PlayerCars;

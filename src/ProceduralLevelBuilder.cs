@@ -12,27 +12,6 @@ using RootMotion.FinalIK;
 /// Serializable lets Unity store these structs and show them in the Inspector.
 /// </summary>
 [Serializable]
-public struct ZombiePositionDef
-{
-    public Vector2 spawnArea;
-    public Vector2 moveBoundsSize;
-    public Vector3 position;
-    public List<GameObject> zombies;
-    public bool ia_active;
-    public float lifeMultiplier;
-}
-
-[Serializable]
-public struct ObstaclePositionDef
-{
-    public Vector3 position;
-    public Vector3 rotation;
-    public bool canFlip;
-    public float randRotation;
-    public List<GameObject> obstacles;
-}
-
-[Serializable]
 internal struct MaterialDefinition
 {
     public Material sharedMaterial;

@@ -24,7 +24,8 @@ public delegate void TouchableAction(Touch touch);
 public enum eInputMode
 {
     turnTouchButton,
-    turnAccelerometer
+    turnAccelerometer,
+    AUTO
 }
 
 public struct sInputMode

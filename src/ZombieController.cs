@@ -977,14 +977,14 @@ public class ZombieController : MonoBehaviour {
 			rigidbody.isKinematic = true;
 		}
 		transform.rotation = Quaternion.Euler(0, transform.rotation.eulerAngles.y, 0);
-		_state = eEnemy.Dead;
-		CancelInvoke();
-		OnFire = false;
 		if(_state == eEnemy.Aggroed || _state == eEnemy.Attached || _state == eEnemy.Chasing || _state == eEnemy.Jumping || _state == eEnemy.OnAir) {
 			_currentAnimation = "fallCar";
 		} else {
 			_currentAnimation = "fallDead";
 		}
+		_state = eEnemy.Dead;
+		CancelInvoke();
+		OnFire = false;
 		_animation.CrossFade(_currentAnimation, 0.3f);
 		playerCar.AttachedEnemies.Remove(this);
 		foreach(var collider in GetComponentsInChildren<Collider>()) {

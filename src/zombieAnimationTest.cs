@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using PathologicalGames;
 
 public class zombieAnimationTest : MonoBehaviour {
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using PathologicalGames;
 
 [RequireComponent(typeof(ZombieController))]
 [ExecuteInEditMode]

@@ -1,0 +1,44 @@
+// Part of the engine stand-in (stubs/UnityEngine): stands in for UnityEngine.ParticleSystem.
+// Nothing is simulated: it keeps its settings and whether it plays; there are never collision events.
+using System;
+
+namespace UnityEngine
+{
+    public class ParticleSystem : Component
+    {
+        /// <summary>Where a particle struck something (the stand-in never reports one).</summary>
+        public struct CollisionEvent
+        {
+            public Vector3 intersection { get; private set; }
+        }
+
+        bool _playing;
+
+        public float emissionRate = 10f;
+        public bool enableEmission = true;
+        public float startSpeed = 5f;
+        public float startSize = 1f;
+        public float startLifetime = 5f;
+
+        public ParticleSystem() { }
+
+        public bool isPlaying { get { return _playing; } }
+
+        public void Play() { _playing = true; }
+
+        public void Stop() { _playing = false; }
+
+        public void Clear() { }
+
+        public void Emit(int count) { }
+
+        public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) { }
+
+        /// <summary>Would fast-forward the system by t seconds; nothing to move here.</summary>
+        public void Simulate(float t, bool withChildren, bool restart) { }
+
+        public int safeCollisionEventSize { get { return 0; } }
+
+        public int GetCollisionEvents(GameObject go, CollisionEvent[] collisionEvents) { return 0; }
+    }
+}
