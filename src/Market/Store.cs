@@ -284,7 +284,7 @@ namespace Market {
             foreach (IStoreListener i in m_listeners) {
                 i.StockDecrease(product, quantity);
             }
-            if (product.Quantity <= 0 && IsEquipped(product)) {
+            if (product.Quantity <= 0 && product.Equipped) {
                 Unequip(product);
             }
 

@@ -39,8 +39,7 @@ namespace Market
 
         private void LateUpdate()
         {
-            TimeSpan time = TimeElapsed();
-            if (time.Days >= DaysToWait && time.Minutes >= MinutesToWait && time.Seconds >= SecondsToWait)
+            if (TimeLeft() <= TimeSpan.Zero)
             {
                 Currency currency = Currency;
                 if (currency != null)

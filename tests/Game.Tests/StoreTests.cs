@@ -103,5 +103,104 @@ namespace GameTests
             Assert.Equal(0f, store.FindCurrency("GiftBox").Stock);
             Assert.Empty(EngineLoop.Errors);
         }
+    
+        class Recorder : IStoreListener
+        {
+            public readonly List<string> Log = new List<string>();
+            public void TransactionBegin(ITransaction t) { Log.Add("Begin"); }
+            public void TransactionEnd(ITransaction t) { Log.Add("End"); }
+            public void TransactionSuccess(ITransaction t) { Log.Add("Success"); }
+            public void TransactionFail(ITransaction t) { Log.Add("Fail"); }
+            public void ProductEquipped(Product p) { Log.Add("Equip " + p.Id); }
+            public void ProductUnequipped(Product p) { Log.Add("Unequip " + p.Id); }
+            public void StockIncrease(Product p, float q) { }
+            public void StockDecrease(Product p, float q) { }
+        }
+
+        [Fact]
+        public void Market_transactions_tell_listeners_and_move_stock_equip_and_timed_gift_pay()
+        {
+            ZombieStore store = NewStore(1000);
+            Recorder listener = new Recorder();
+            store.AddListener(listener);
+            Func<ITransaction, string> buy = t => { listener.Log.Clear(); store.Buy(t); return string.Join(",", listener.Log); };
+            Currency cash = store.FindCurrency("Cash");
+            Product sg = store.FindProduct("Shotgun"), mg = store.FindProduct("Minigun");
+
+            Assert.Equal("Begin,Success,End", buy(new TransactionVirtual(300, 2, sg, cash, false)));
+            Assert.Equal("Begin,Fail,End", buy(new TransactionVirtual(500, 1, mg, cash, false)));
+            Assert.Equal("Begin,Fail,End", buy(new TransactionVirtual(0, 1, sg, cash, true)));
+            Assert.Equal(new[] { 2f, 0f, 400f }, new[] { sg.Quantity, mg.Quantity, cash.Stock });
+
+            ProductPack pack = new ProductPack("pack", "", "", "", 0, new[] { new PackItem { item = "Minigun", quantity = 1 }, new PackItem { item = "GiftBox", quantity = 3 } });
+            store.AddProduct(pack);
+            Assert.Equal("Begin,Success,End", buy(new TransactionVirtualPack(100, 1, pack, cash, false)));
+            Assert.Equal(new[] { 1f, 1f, 3f, 300f }, new[] { pack.Quantity, mg.Quantity, store.FindCurrency("GiftBox").Stock, cash.Stock });
+
+            Assert.Equal("Begin,Success,End", buy(new TransactionGift(1, store.FindProduct("CarBuggy"), true)));
+            Assert.True(store.FindProduct("CarBuggy").IsBought());
+            Assert.Equal("Begin,Success,End", buy(new TransactionMultiple(new ITransaction[] { new TransactionGift(1, sg, false), new TransactionVirtual(100, 1, mg, cash, false) })));
+            Assert.Equal("Begin,Fail,End", buy(new TransactionMultiple(new ITransaction[] { new TransactionGift(1, pack, true) })));
+            Assert.Equal(new[] { 3f, 2f, 200f }, new[] { sg.Quantity, mg.Quantity, cash.Stock });
+
+            listener.Log.Clear();
+            Assert.False(store.Equip(store.FindProduct("CarBuggyArmor")));
+            Assert.True(store.Equip(mg) && store.Unequip(mg) && store.Equip(sg));
+            Assert.True(store.Take(sg, 3));
+            Assert.Equal("Equip Minigun,Unequip Minigun,Equip Shotgun,Unequip Shotgun", string.Join(",", listener.Log));
+            Assert.False(store.IsEquipped(sg) || store.IsEquipped(mg));
+
+            // A gift waiting 30 s pays once 70 s have gone by, and then waits again.
+            TimedGift gift = Make("gift", g =>
+            {
+                Set(g.GetComponent<TimedGift>(), "m_currencyId", "Cash");
+                Set(g.GetComponent<TimedGift>(), "m_gift", 50f);
+                Set(g.GetComponent<TimedGift>(), "m_secondsToWait", 30f);
+            }, typeof(TimedGift)).GetComponent<TimedGift>();
+            float received = 0;
+            gift.GiftReceived += q => received += q;
+            Frames(1);
+            Assert.Equal(200f, cash.Stock);
+            gift.RewardDate = DateTime.Now.AddSeconds(-70);
+            Frames(3);
+            Assert.Equal(new[] { 250f, 50f }, new[] { cash.Stock, received });
+            Assert.Empty(EngineLoop.Errors);
+        }
+    
+        [Fact]
+        public void Settings_and_progress_are_kept_in_player_prefs_and_read_back()
+        {
+            Missions(5);
+            Configuration c = Configuration.Instance;
+            c.SetHighScore(500);
+            c.SetHighScore(300);
+            c.AddTotalMeters(1200);
+            c.AddTotalMeters(800);
+            c.AddTotalKills(40);
+            c.AddTotalKills(2);
+            c.SetMissionLocked(1);
+            c.SetMissionData(2, 3);
+            c.SetMissionUnlocked(3);
+            c.setTurnMode(eInputMode.turnTouchButton);
+            c.SetAutoAim(2);
+            c.SetAutoAim(7);
+
+            SetStatic(typeof(Configuration), "g_instance", null);
+            c = Configuration.Instance;
+            Assert.Equal(500f, c.GetHighScore());
+            Assert.Equal(new[] { 2000, 42 }, new[] { c.GetTotalMeters(), c.GetTotalKills() });
+            Assert.Equal(new[] { 0, 0, 3, 0, -1 }, Array.ConvertAll(c.GetMissionData(), m => m.stars));
+            Assert.Equal(eInputMode.turnTouchButton, c.GetTurnMode());
+            Assert.Equal(2, c.GetAutoAim());
+        }
+
+        [Fact]
+        public void A_lifetime_of_2600_kills_gives_kill_achievement_level_3()
+        {
+            Missions(2);
+            Configuration.Instance.AddTotalKills(2600);
+            Configuration.Instance.UpdateAchievementLevels();
+            Assert.Equal(3, Configuration.Instance.AchievementTotalKillsCurrent);
+        }
     }
 }
