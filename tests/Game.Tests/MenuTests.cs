@@ -14,7 +14,6 @@ namespace GameTests
         readonly GameObject[] ui = new GameObject[(int)GUIType.None];
         GuiManager manager;
         GUIPopup popup;
-        GameObject tutorial, endless;
 
         GuiBehaviour Screen(GUIType t) { return ui[(int)t].GetComponent<GuiBehaviour>(); }
 
@@ -27,6 +26,23 @@ namespace GameTests
         }
 
         static GameObject[] Children(GameObject parent, string name) { return Enumerable.Range(0, 3).Select(i => Child(parent, name + i)).ToArray(); }
+
+        bool Shown(GUIType t)
+        {
+            bool shown = FramesUntil(() => Screen(t).inputActive, 150);
+            Frames(1);
+            return shown;
+        }
+
+        static string Level() { return Game.instance.levelController.name; }
+
+        static void Hold(Component listener, string area, float dy)
+        {
+            DragEventArgs drag = new DragEventArgs { deltaPosition = new Vector2(0, dy), deltaTime = 0.02f };
+            listener.gameObject.SendMessage(area + "OnPointerHold", drag, SendMessageOptions.DontRequireReceiver);
+        }
+
+        static void NoErrors() { Assert.True(EngineLoop.Errors.Count == 0, string.Join("\n", EngineLoop.Errors.Distinct().Take(3))); }
 
         static Achievement Goal(AchievementType type, int quantity) { return new Achievement { type = type, quantity = quantity }; }
 
@@ -42,8 +58,8 @@ namespace GameTests
             }, typeof(BoxCollider), typeof(LevelButtonController));
         }
 
-        /// <summary>The boot scene's keepers and the menu scene's screens; `missions` mission spawners between menu/endless and tutorial.</summary>
-        void Scene(int missions = 12)
+        /// <summary>The boot scene's keepers and the menu scene's screens; spawners: menu, endless, 12 missions, tutorial.</summary>
+        void Scene()
         {
             BxAds.GetInstance().SetApplicationLanguage("en");
             GameObject road = Prefab("Road", null, typeof(PoolObject));
@@ -56,8 +72,9 @@ namespace GameTests
                 l.achievements = goals;
             }, typeof(LevelModuleController));
             GameObject mission = level("Mission", 800, new[] { Goal(AchievementType.killZTotal, 20), Goal(AchievementType.crash, 2) });
-            tutorial = level("Tutorial", 300, new Achievement[0]);
-            endless = level("Endless", 1000, new Achievement[0]);
+            GameObject tutorial = level("Tutorial", 300, new Achievement[0]);
+            tutorial.AddComponent<TutorialSpawner>();
+            GameObject endless = level("Endless", 1000, new Achievement[0]);
             GameObject car = Prefab("Car", g =>
             {
                 g.GetComponent<CarController>().armorLevels = new[] { new CarController.ArmorLevel { objectsToEnable = new GameObject[0] } };
@@ -68,8 +85,9 @@ namespace GameTests
                 PrefabsList p = g.GetComponent<PrefabsList>();
                 Set(p, "PlayerCars", new[] { car });
                 Set(p, "Effects", Enumerable.Range(0, 6).Select(i => Prefab("fx", null, typeof(ParticleSystem))).ToArray());
-                Set(p, "Spawners", new[] { level("Menu", 1000, new Achievement[0]), endless }.Concat(Enumerable.Repeat(mission, missions)).Concat(new[] { tutorial }).ToArray());
+                Set(p, "Spawners", new[] { level("Menu", 1000, new Achievement[0]), endless }.Concat(Enumerable.Repeat(mission, 12)).Concat(new[] { tutorial }).ToArray());
             }, typeof(PrefabsList));
+            Configuration.Instance.currentLanguage = 0;
             Make("Main Camera", g => Set(g.GetComponent<CameraController>(), "_cameraSettings", new[] { new CameraController.CameraSetting(), new CameraController.CameraSetting() }),
                 typeof(Camera), typeof(CameraController));
             Camera guiCamera = Make("GUI Camera", typeof(Camera)).GetComponent<Camera>();
@@ -91,8 +109,6 @@ namespace GameTests
                 Set(s, "currencies", new[] { new Currency("Cash", 0, ""), new Currency("Box", 0, ""), new Currency("GiftBox", 0, "") });
             }, typeof(StorageSJSON), typeof(StoreOpenIAB), typeof(ZombieStore));
 
-            for (int i = 0; i < ui.Length; i++)
-                ui[i] = Make(((GUIType)i).ToString(), typeof(GuiBehaviour));
             ui[0] = Make("MainMenu", g =>
             {
                 GameObject play = Child(g, "btn_play", typeof(SpriteRenderer), typeof(BoxCollider));
@@ -132,6 +148,8 @@ namespace GameTests
                 Set(g.GetComponent<GuiMissionBriefController>(), "objectiveDisplay", d);
             }, typeof(GuiMissionBriefController));
 
+            for (int i = 0; i < ui.Length; i++)
+                ui[i] = ui[i] ?? Make(((GUIType)i).ToString(), typeof(GuiBehaviour));
             popup = Make("Popup", g =>
             {
                 GUIPopup p = g.GetComponent<GUIPopup>();
@@ -184,6 +202,7 @@ namespace GameTests
             manager.ChangeGUIBack();
             Assert.True(FramesUntil(() => menu.inputActive, 60));
             Assert.False(modes.activeSelf);
+            Assert.False(missions.GetComponent<BoxCollider>().enabled);
             Assert.Equal(GUIType.MainMenu, manager.currentGUI);
             Assert.Equal(0.8f, play.color.a, 3);
             Assert.True(play.GetComponent<BoxCollider>().enabled);
@@ -201,7 +220,154 @@ namespace GameTests
             Click(popup, "CancelPopupButton");
             Assert.Equal("no", answer);
             Assert.True(menu.inputActive);
-            Assert.True(EngineLoop.Errors.Count == 0, string.Join("\n====\n", EngineLoop.Errors.Distinct().Take(4)));
+            NoErrors();
+        }
+        [Fact]
+        public void Play_starts_the_tutorial_the_first_time_and_mode_selection_afterwards()
+        {
+            Scene();
+            Game game = Game.instance;
+            GuiBehaviour menu = Screen(GUIType.MainMenu);
+            Click(menu, "btn_play");
+            Assert.True(Shown(GUIType.HUD));
+            Assert.Equal(eGameState.Play, game.gameState);
+            Assert.Equal(13, game.currentLevel);
+            Assert.Equal("Tutorial(Clone)", Level());
+            Assert.False(game.playerCar.Stopped);
+            Assert.False(menu.activeSelf);
+            Assert.Equal(1, PlayerPrefs.GetInt("TutorialShown"));
+
+            game.SetGameState(eGameState.MainMenu);
+            Assert.True(Shown(GUIType.MainMenu));
+            Assert.Equal("Menu(Clone)", Level());
+            Click(menu, "btn_play");
+            Assert.True(Shown(GUIType.ModeSelection));
+            Assert.Equal(eGameState.MainMenu, game.gameState);
+            Assert.False(menu.activeSelf);
+
+            manager.ChangeGUIBack();
+            Assert.True(Shown(GUIType.MainMenu));
+            Click(menu, "btn_tutorial2");
+            Assert.True(Shown(GUIType.HUD));
+            Assert.Equal("Tutorial(Clone)", Level());
+            Assert.Equal(eGameState.Play, game.gameState);
+            NoErrors();
+        }
+
+        [Fact]
+        public void Mode_selection_goes_back_shows_the_missions_or_starts_an_endless_run()
+        {
+            Scene();
+            Game game = Game.instance;
+            GuiBehaviour modes = Screen(GUIType.ModeSelection);
+            manager.ChangeGUI(GUIType.ModeSelection);
+            Assert.True(Shown(GUIType.ModeSelection));
+            Click(modes, "Menu");
+            Assert.True(Shown(GUIType.MainMenu));
+            Assert.False(modes.activeSelf);
+
+            manager.ChangeGUI(GUIType.ModeSelection);
+            Assert.True(Shown(GUIType.ModeSelection));
+            Click(modes, "Missions");
+            Assert.True(Shown(GUIType.LevelSelection));
+            Assert.Equal(eGameState.MainMenu, game.gameState);
+
+            manager.ChangeGUI(GUIType.ModeSelection);
+            Assert.True(Shown(GUIType.ModeSelection));
+            Click(modes, "Endless");
+            Assert.True(Shown(GUIType.HUD));
+            Assert.Equal(eGameState.Play, game.gameState);
+            Assert.Equal(0, game.currentLevel);
+            Assert.Equal("Endless(Clone)", Level());
+            Assert.Equal(40f, game.playerCar.maxSpeed);
+            Assert.False(game.playerCar.Stopped);
+            NoErrors();
+        }
+
+        [Fact]
+        public void Level_selection_shows_saved_missions_starts_unlocked_ones_and_scrolls_within_bounds()
+        {
+            PlayerPrefs.SetInt("Mission2", 3);
+            PlayerPrefs.SetInt("Mission3", 1);
+            Scene();
+            LevelSelectController select = (LevelSelectController)Screen(GUIType.LevelSelection);
+            manager.ChangeGUI(GUIType.LevelSelection);
+            Assert.True(Shown(GUIType.LevelSelection));
+            Transform buttons = select.transform.Find("Levels/Level Buttons");
+            LevelButtonController[] levels = buttons.GetComponentsInChildren<LevelButtonController>();
+            Assert.Equal(12, levels.Length);
+            Func<int, string, bool> on = (level, part) => levels[level - 1].transform.Find(part).gameObject.activeSelf;
+            Assert.Equal("2", levels[1].GetComponentInChildren<TextMesh>().text);
+            Assert.True(on(2, "star2") && !on(2, "lock"));
+            Assert.True(on(3, "star0") && !on(3, "star1") && on(3, "noStar1"));
+            Assert.True(on(1, "noStar0") && !on(1, "lock"));
+            Assert.True(on(4, "lock") && !on(4, "star0") && !levels[3].isUnlocked);
+            Assert.Equal(new Vector3(2, -2.2f, -0.1f), levels[5].transform.localPosition);
+
+            Assert.Equal(0f, buttons.localPosition.y);
+            Hold(select, "LevelScrollArea", 100);
+            Assert.Equal(1.5f, buttons.localPosition.y, 3);
+            Hold(select, "LevelScrollArea", 1);
+            Assert.Equal(1.5f, buttons.localPosition.y, 3);
+            Hold(select, "LevelScrollArea", 1000);
+            Assert.Equal(2.2f, buttons.localPosition.y, 3);
+            Hold(select, "LevelScrollArea", -5000);
+            Assert.Equal(0f, buttons.localPosition.y);
+
+            Click(select, "LevelButton", levels[3].gameObject);
+            Frames(30);
+            Assert.Equal(eGameState.MainMenu, Game.instance.gameState);
+            Assert.Equal(GUIType.LevelSelection, manager.currentGUI);
+            Assert.True(select.inputActive);
+            Assert.Equal("Menu(Clone)", Level());
+
+            Click(select, "LevelButton", levels[1].gameObject);
+            Assert.True(Shown(GUIType.MissionBrief));
+            Assert.Equal(eGameState.Begin, Game.instance.gameState);
+            Assert.Equal(2, Game.instance.currentLevel);
+            Assert.Equal("Mission(Clone)", Level());
+            Assert.False(select.activeSelf);
+            NoErrors();
+        }
+
+        [Fact]
+        public void Mission_brief_shows_goal_and_objectives_then_plays_or_goes_back()
+        {
+            Scene();
+            Game game = Game.instance;
+            GuiBehaviour brief = Screen(GUIType.MissionBrief);
+            game.currentLevel = 1;
+            game.SetGameState(eGameState.Begin);
+            Assert.True(Shown(GUIType.MissionBrief));
+            Transform info = brief.transform.Find("Objectives");
+            Func<string, string> text = path => info.Find(path).GetComponent<TextMesh>().text;
+            Assert.Equal("Drive 800 m to unlock\nthe next mission\n", text("Goal"));
+            Assert.Equal("1,600", text("Bounty"));
+            Assert.Equal("1", text("Title"));
+            Assert.Equal("Shoot 20 zombies", text("Line0/text"));
+            Assert.Equal("Crash 2 times", text("Line1/text"));
+            Assert.False(info.Find("Line2").gameObject.activeSelf);
+            Assert.True(info.Find("Line0/off").gameObject.activeSelf && !info.Find("Line0/on").gameObject.activeSelf);
+            LevelButtonController badge = info.Find("Icon").GetComponentInChildren<LevelButtonController>();
+            Assert.Equal(1, badge.level);
+            Assert.True(badge.isUnlocked);
+            Assert.True(game.playerCar.Stopped);
+
+            Click(brief, "Back");
+            Assert.True(Shown(GUIType.LevelSelection));
+            Assert.False(brief.activeSelf);
+            Assert.Null(info.Find("Icon").GetComponentInChildren<LevelButtonController>());
+
+            LevelSelectController select = (LevelSelectController)Screen(GUIType.LevelSelection);
+            Click(select, "LevelButton", select.GetComponentInChildren<LevelButtonController>().gameObject);
+            Assert.True(Shown(GUIType.MissionBrief));
+            Assert.NotNull(info.Find("Icon").GetComponentInChildren<LevelButtonController>());
+            Click(brief, "Play");
+            Assert.True(Shown(GUIType.HUD));
+            Assert.Equal(eGameState.Play, game.gameState);
+            Assert.False(game.playerCar.Stopped);
+            Assert.Equal("Mission(Clone)", Level());
+            NoErrors();
         }
     }
 }
