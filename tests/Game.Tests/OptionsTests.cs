@@ -68,6 +68,8 @@ namespace GameTests
             BxAds.GetInstance().SetApplicationLanguage("en");
             GameObject road = Prefab("Road", null, typeof(PoolObject));
             GameObject level = Prefab("Level", g => g.GetComponent<LevelModuleController>().enviromentList = new[] { road }, typeof(LevelModuleController));
+            GameObject gun = Prefab("Machinegun", g => g.GetComponent<WeaponController>().weaponProperties =
+                new WeaponProperties { PivotX = Child(g, "x").transform, PivotY = Child(g, "y").transform, Muzzle = g.transform }, typeof(WeaponController));
             GameObject car = Prefab("Car", g =>
             {
                 g.tag = "PlayerCar";
@@ -76,6 +78,10 @@ namespace GameTests
                 WheelCollider wheel = Child(g, "wheel", typeof(WheelCollider)).GetComponent<WheelCollider>();
                 wheel.enabled = false;
                 Set(c, "_wheelColliders", new[] { wheel });
+                Set(c, "_weaponHolder", Child(g, "WeaponHolder"));
+                object list = Get<object>(c, "_weaponList");
+                Set(list, "weapons", new[] { gun });
+                Set(c, "_weaponList", list);
             }, typeof(Rigidbody), typeof(AudioSource), typeof(CarController));
             GameObject[] fx = new GameObject[6];
             for (int i = 0; i < fx.Length; i++) fx[i] = Prefab("fx", null, typeof(ParticleSystem), typeof(PoolObject));
@@ -108,6 +114,8 @@ namespace GameTests
                 Set(s, "currencies", new[] { new Currency("Cash", 0, ""), new Currency("GiftBox", 0, ""), new Currency("GiftBoxTaken", 0, "") });
             }, typeof(StorageSJSON), typeof(StoreOpenIAB), typeof(ZombieStore));
 
+            // Before the screens, so its Update (Escape cancels) comes before the one that shows it in a frame.
+            popup = Make("Popup", g => Fill(SceneDefaults(g.AddComponent<GUIPopup>()))).GetComponent<GUIPopup>();
             GuiBehaviour[] screens = new GuiBehaviour[(int)GUIType.None];
             for (int i = 0; i < screens.Length; i++)
                 screens[i] = Make(((GUIType)i).ToString(), g =>
@@ -122,7 +130,6 @@ namespace GameTests
             opt = (GUIOptionsController)screens[(int)GUIType.Options];
             tut = (TutorialController)screens[(int)GUIType.Tutorial];
             hud = (HUDController)screens[(int)GUIType.HUD];
-            popup = Make("Popup", g => Fill(SceneDefaults(g.AddComponent<GUIPopup>()))).GetComponent<GUIPopup>();
             gui = Make("Main", g =>
             {
                 Set(g.GetComponent<GuiManager>(), "GUIs", screens);
@@ -157,6 +164,7 @@ namespace GameTests
             Assert.Equal(0f, AudioController.instance.music.volume);
             Assert.True(Field(opt, "_soundOn").activeSelf && Field(opt, "_musicOn").activeSelf);
             Assert.Equal("Auto aim: off", Get<MultilanguageTextMesh>(opt, "autoAimString").text.text);
+            Assert.Equal(2, Get<int>(Get<Weapon>(game.playerCar.weapon, "_actualWeapon"), "_autoAimLevel"));
             SetStatic(typeof(Configuration), "g_instance", null);
             Assert.Equal(eInputMode.turnTouchButton, Configuration.Instance.GetTurnMode());
             Assert.Equal(2, Configuration.Instance.GetAutoAim());
@@ -183,7 +191,98 @@ namespace GameTests
             Assert.True(pages[1].activeSelf && !pages[0].activeSelf);
             Click(tut, "Tutorial");
             Assert.True(FramesUntil(() => gui.currentGUI == GUIType.Options && opt.inputActive && !tut.activeSelf, 50));
-            EngineLoop.Errors.ForEach(System.Console.WriteLine);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void Language_button_cycles_en_es_pt_ru_and_the_texts_follow()
+        {
+            World();
+            TextMeshTranslator label = Make("label", g => Set(g.GetComponent<TextMeshTranslator>(), "_stringID", "lblConfirmQuit"),
+                typeof(MeshRenderer), typeof(TextMesh), typeof(TextMeshTranslator)).GetComponent<TextMeshTranslator>();
+            Click(menu, "btn_options");
+            Assert.True(FramesUntil(() => opt.inputActive, 50));
+            MultilanguageTextMesh aim = Get<MultilanguageTextMesh>(opt, "autoAimString");
+            Sprite[] flags = Get<Sprite[]>(opt, "languageSprites");
+            string[] codes = { "es", "pt", "ru", "en" };
+            string[] aims = { "Apuntado automático: sí", "Mira automática: ligada", "Автоприцел: вкл", "Auto aim: on" };
+            string[] quits = { "¿Seguro que quieres salir?", "Quer mesmo sair?", "Вы действительно хотите выйти?", "Do you really want to quit?" };
+            for (int i = 0; i < 4; i++)
+            {
+                Click(opt, "btIdiomas");
+                Assert.Equal(codes[i], BxAds.GetInstance().GetApplicationLanguage());
+                Assert.Equal(codes[i], Configuration.Instance.currentCulture.TwoLetterISOLanguageName);
+                Assert.Same(flags[(i + 1) % 4], Get<SpriteRenderer>(opt, "_languageFlag").sprite);
+                Assert.Equal(aims[i], aim.text.text);
+                Assert.Equal(quits[i], label.textMesh.text);
+                Assert.Same(fonts[codes[i] == "ru" ? 1 : 0], label.textMesh.font);
+            }
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void Pause_stops_time_and_resume_restart_and_menu_go_on_saving_the_run()
+        {
+            World();
+            game.SetGameState(eGameState.Begin);
+            Func<bool> playing = () => game.gameState == eGameState.Play && hud.inputActive && Time.timeScale == 1f;
+            Assert.True(FramesUntil(playing, 100));
+            Func<bool> paused = () => game.gameState == eGameState.Pause && opt.inputActive && Time.timeScale == 0f;
+            Escape();
+            Assert.True(FramesUntil(paused, 100));
+            Click(opt, "Resume");
+            Assert.True(FramesUntil(playing, 100));
+
+            game.playerCar.transform.position += Vector3.forward * 200;
+            Frames(1);
+            Click(hud, "btn_pause");
+            Assert.True(FramesUntil(paused, 100));
+            Click(opt, "Restart");
+            Assert.Equal(200, PlayerPrefs.GetInt("MaxMeters"));
+            Assert.Equal(200f, PlayerPrefs.GetFloat("HighScore"));
+            Assert.Equal(200f, ZombieStore.instance.FindCurrency("Cash").Stock);
+            Assert.True(FramesUntil(playing, 100));
+            Assert.Equal(0f, game.distance);
+
+            game.playerCar.transform.position += Vector3.forward * 300;
+            Frames(1);
+            Click(hud, "btn_pause");
+            Assert.True(FramesUntil(paused, 100));
+            Click(opt, "Menu");
+            Assert.Equal(300, PlayerPrefs.GetInt("MaxMeters"));
+            Assert.Equal(500, PlayerPrefs.GetInt("TotalMeters"));
+            Assert.True(FramesUntil(() => gui.currentGUI == GUIType.MainMenu && menu.inputActive && Time.timeScale == 1f, 100));
+            Assert.Equal(eGameState.MainMenu, game.gameState);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void Escape_on_the_main_menu_asks_and_accept_quits_after_the_exit_ad_while_cancel_leaves_the_menu()
+        {
+            World();
+            Escape();
+            Assert.True(gui.isPopupShowing && !menu.inputActive);
+            Assert.Equal("Do you really want to quit?", Get<MultilanguageTextMesh>(popup, "textMesh").text.text);
+            Click(popup, "CancelPopupButton");
+            Frames(2);
+            Assert.True(!gui.isPopupShowing && menu.inputActive && gui.currentGUI == GUIType.MainMenu);
+            Assert.False(EngineLoop.QuitRequested);
+
+            Escape();
+            Assert.True(gui.isPopupShowing);
+            Click(popup, "AcceptPopupButton");
+            Assert.True(EngineLoop.QuitRequested);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void Rate_share_leaderboard_and_achievements_reach_BxAds_and_leave_the_menu_as_it_was()
+        {
+            World();
+            foreach (string button in new[] { "btn_rate", "btn_share", "btn_leaderboard", "btn_achievements" })
+                Click(menu, button);
+            Frames(2);
+            Assert.True(menu.inputActive && !gui.isPopupShowing && gui.currentGUI == GUIType.MainMenu && !EngineLoop.QuitRequested);
             Assert.Empty(EngineLoop.Errors);
         }
 
