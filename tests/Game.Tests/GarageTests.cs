@@ -23,7 +23,7 @@ namespace GameTests
         {
             GameObject[] guns = { Gun(eWeaponType.Machinegun), Gun(eWeaponType.Shotgun) };
             cars = Enumerable.Range(0, 7).Select(i => Car((ePlayerCarType)i, guns)).ToArray();
-            Make("Prefabs", g => { Set(g.GetComponent<PrefabsList>(), "PlayerCars", cars); Set(g.GetComponent<PrefabsList>(), "Spawners", new GameObject[3]); }, typeof(PrefabsList));
+            Make("Prefabs", g => { Set(g.GetComponent<PrefabsList>(), "PlayerCars", cars); Set(g.GetComponent<PrefabsList>(), "Spawners", new GameObject[3]); }, typeof(PrefabsList), typeof(DontDestroyOnLoad));
             Configuration.Instance.currentLanguage = 0;
             Make("Audio", g => Set(g.GetComponent<AudioController>(), "_audioClips", new AudioClip[2]), typeof(AudioController));
             store = Make("Store", g =>
@@ -37,13 +37,21 @@ namespace GameTests
                 Set(z, "iapProducts", new[] { "cashPack1", "cashPack2", "cashPack3", "cashPack4", "cashPack5", "cashPack6", "removeAds" }
                     .Select(id => new Product(id, "sku." + id, id, "", 0)).ToArray());
                 Set(z, "currencies", new[] { new Currency("Cash", cash, "Cash"), new Currency("GiftBox", boxes, "GiftBox"), new Currency("SpentBoxes", 0, "") });
-            }, typeof(StorageSJSON), typeof(StoreOpenIAB), typeof(ZombieStore)).GetComponent<ZombieStore>();
+            }, typeof(StorageSJSON), typeof(StoreOpenIAB), typeof(ZombieStore), typeof(DontDestroyOnLoad)).GetComponent<ZombieStore>();
             Frames(1);
+        }
+
+        // Prefabs are assets: a scene load leaves them.
+        static GameObject Asset(string name, Action<GameObject> setFields, params Type[] components)
+        {
+            GameObject go = Prefab(name, setFields, components);
+            UnityEngine.Object.DontDestroyOnLoad(go.transform.parent.gameObject);
+            return go;
         }
 
         static GameObject Gun(eWeaponType type)
         {
-            return Prefab(type.ToString(), g =>
+            return Asset(type.ToString(), g =>
             {
                 WeaponController w = g.GetComponent<WeaponController>();
                 Transform pivot = Child(g, "Pivot").transform;
@@ -57,7 +65,7 @@ namespace GameTests
 
         static GameObject Car(ePlayerCarType type, GameObject[] guns)
         {
-            return Prefab(type.ToString(), g =>
+            return Asset(type.ToString(), g =>
             {
                 CarController c = g.GetComponent<CarController>();
                 Set(c, "_carType", type);
@@ -155,7 +163,110 @@ namespace GameTests
             Assert.Equal(5f, store.FindCurrency("GiftBox").Stock);
             Assert.Equal(20f, store.FindCurrency("SpentBoxes").Stock);
             Assert.Equal(2, PlayerPrefs.GetInt("OwnedWeapons"));
-            Assert.True(EngineLoop.Errors.Count == 0, string.Join("\n----\n", EngineLoop.Errors.Distinct()));
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void Upgrades_cost_the_scaled_price_times_the_next_level_stop_at_max_and_reach_a_new_car_and_weapon()
+        {
+            OpenStore(10000, 0);
+            store.Give(store.FindProduct("Shotgun"), 1);
+            OpenGarage();
+
+            foreach (string up in new[] { "ArmorUpgrade", "ArmorUpgrade", "WeightUpgrade", "HandlingUpgrade" })
+            {
+                Press(up);
+                Press("AcceptProductTransaction");
+            }
+            Assert.Equal(5000f, Cash);              // F150 (x1.0): armor 1000 then 2000, weight 1000, handling 1000
+            Assert.Equal(2f, Level("CarF150Armor"));
+            Press("ArmorUpgrade");                  // MaxLevel 2 reached: nothing offered
+            Assert.False(Ui("_guiConfirmProduct").activeSelf);
+
+            Press("MainWeaponSelect");
+            Press("WeaponNext");
+            Press("DamageUpgrade");
+            Press("AcceptProductTransaction");
+            Assert.Equal(4400f, Cash);              // Shotgun (x1.2): 600
+            Assert.Equal(1f, Level("ShotgunDamage"));
+            Assert.Equal(15f, Get<Weapon>(Get<CarController>(garage, "_playerCar").weapon, "_actualWeapon").damage);
+
+            CarController car = ((GameObject)UnityEngine.Object.Instantiate(cars[0])).GetComponent<CarController>();
+            Frames(2);
+            Assert.Equal(200, car.maxHealth);
+            Assert.Equal(1, car.handlingLevel);
+            Assert.Equal(1.1f, car.rigidbody.mass, 4);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void The_chosen_owned_car_and_weapon_are_kept_and_spawned_by_the_next_run()
+        {
+            OpenStore(0, 0);
+            store.Give(store.FindProduct("CarBuggy"), 1);
+            store.Give(store.FindProduct("Shotgun"), 1);
+            GameObject popup = Make("Popup", typeof(GUIPopup));
+            GameObject curtain = Make("Curtain", typeof(GuiAnimationFade));
+            Make("GUI", g => { Set(g.GetComponent<GuiManager>(), "GUIPopup", popup.GetComponent<GUIPopup>()); Set(g.GetComponent<GuiManager>(), "sceneCurtain", curtain.GetComponent<GuiAnimationFade>()); },
+                typeof(GuiManager), typeof(DontDestroyOnLoad));
+            OpenGarage();
+
+            Press("CarPrevious");                   // CarSleigh, then back
+            Press("CarNext");
+            Press("CarNext");                       // CarBuggy, owned
+            Press("MainWeaponSelect");
+            Press("WeaponNext");                    // Shotgun, owned
+            Press("MainCarSelect");
+            Press("CarNext");                       // CarHumvee, not owned: not kept
+            Press("MainBack");
+            Assert.Equal((int)ePlayerCarType.CarBuggy, PlayerPrefs.GetInt("PlayerCar"));
+            Assert.Equal(1, PlayerPrefs.GetInt("Weapon"));
+            Assert.True(FramesUntil(() => Application.loadedLevelName == "SceneMainMenu"));
+
+            SetStatic(typeof(Configuration), "g_instance", null);
+            Make("Main Camera", typeof(Camera));
+            CarController car = ((GameObject)UnityEngine.Object.Instantiate(PrefabsList.instance.getPlayerCar(Configuration.Instance.getPlayerCarType()))).GetComponent<CarController>();
+            Frames(2);
+            Assert.Equal(ePlayerCarType.CarBuggy, car.getCarType());
+            Assert.Equal(eWeaponType.Shotgun, car.weapon.weaponType);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void In_app_packs_fail_under_unpaid_billing_and_pay_cash_and_remove_ads_when_the_store_answers_paid()
+        {
+            OpenStore(0, 0);
+            GuiStoreController shop = Make("Shop", g =>
+            {
+                foreach (string f in new[] { "removeAdsButton", "removeAdsText", "moneyBar", "confirm" })
+                    Set(g.GetComponent<GuiStoreController>(), f, Child(g, f));
+                for (int i = 1; i <= 6; i++)
+                    Set(g.GetComponent<GuiStoreController>(), "btn_buy_pack" + i + "_text", Child(g, "price" + i, typeof(TextMesh)).GetComponent<TextMesh>());
+            }, typeof(GuiStoreController)).GetComponent<GuiStoreController>();
+            Frames(2);
+            Assert.Equal("", Get<TextMesh>(shop, "btn_buy_pack1_text").text);   // the inventory gives no details
+
+            foreach (string button in new[] { "btn_buy_pack1", "btn_buy_pack2", "btn_buy_pack3", "btn_buy_pack4", "btn_buy_pack5", "btn_buy_pack6", "btn_remove_ads" })
+                Click(shop, button);
+            Assert.Equal(0f, Cash);
+            Assert.False(store.FindProduct("removeAds").IsBought());
+            Assert.True(BxLib.BxAds.BxAds.GetInstance().IsAdsEnabled());
+
+            // The store answers paid: while the purchase is under way, the test raises the success event.
+            Action<int, string> paid = null;
+            paid = (code, message) =>
+            {
+                OpenIABEventManager.purchaseFailedEvent -= paid;
+                OpenIABEventManager.purchaseSucceededEvent(new Purchase { Sku = "cashPack2" });
+            };
+            OpenIABEventManager.purchaseFailedEvent += paid;
+            Click(shop, "btn_buy_pack2");
+            Assert.Equal(120000f, Cash);
+            Assert.True(store.FindProduct("removeAds").IsBought());
+            Assert.False(BxLib.BxAds.BxAds.GetInstance().IsAdsEnabled());
+            Assert.True(Get<GameObject>(shop, "confirm").activeSelf);
+            Assert.False(Get<GameObject>(shop, "removeAdsButton").activeSelf);
+            Assert.Empty(EngineLoop.Errors);
         }
     }
 }
