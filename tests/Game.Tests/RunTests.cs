@@ -138,7 +138,8 @@ namespace GameTests
             Set(hud, "_labelController", labels);
             GameObject[] o = Objs(h, 4);
             GameObject[] blood = Objs(h, 4, typeof(Animation));
-            foreach (string f in new[] { "FireInput1", "FireInput2", "MoveInput1", "MoveInput2" }) Set(hud, f, o[Array.IndexOf(new[] { "FireInput1", "FireInput2", "MoveInput1", "MoveInput2" }, f)]);
+            string[] inputs = { "FireInput1", "FireInput2", "MoveInput1", "MoveInput2" };
+            for (int i = 0; i < inputs.Length; i++) Set(hud, inputs[i], o[i]);
             hud.bloodDownLeft = blood[0].animation; hud.bloodUpLeft = blood[1].animation;
             hud.bloodDownRight = blood[2].animation; hud.bloodUpRight = blood[3].animation;
             guis[(int)GUIType.HUD] = hud;
@@ -391,7 +392,7 @@ namespace GameTests
             Assert.Equal(1000, Configuration.Instance.GetMaxMeters());
             Assert.Equal(4, Configuration.Instance.GetMaxKills());
             Assert.Equal(GUIType.EndGame, GuiManager.instance.currentGUI);
-            Assert.Equal(new[] { "600", "1,200", "", "1.0", "4", "1", "1,000", "200", "50" }, Array.ConvertAll(endLabels, t => t.text));
+            Assert.Equal(new[] { "600", "1,200", "", 1f.ToString("n1"), "4", "1", "1,000", "200", "50" }, Array.ConvertAll(endLabels, t => t.text));
             GameObject[] buttons = Get<GameObject[]>(endGame, "Buttons");
             Assert.False(buttons[0].activeSelf);
             Frames(30);
