@@ -1,0 +1,212 @@
+using System;
+using System.Linq;
+using Market;
+using UnityEngine;
+using Xunit;
+
+namespace GameTests
+{
+    public class PlayTests : GameTest
+    {
+        Game game;
+        CameraController cam;
+        HUDController hud;
+        GameObject carPrefab;
+
+        static AudioClip[] Clips(int n) { return Enumerable.Range(0, n).Select(i => new AudioClip("clip" + i, 1f)).ToArray(); }
+
+        static LanguageSetting[] Langs() { return Enumerable.Range(0, 4).Select(i => new LanguageSetting()).ToArray(); }
+
+        static void Send(Component to, string message, object arg = null)
+        {
+            if (arg == null) to.gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+            else to.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+        }
+
+        static void Hit(Component to, GameObject other, Collider thisCollider, Collider otherCollider)
+        {
+            to.gameObject.SendMessage("OnCollisionEnter", new Collision(other, new ContactPoint(to.transform.position, thisCollider, otherCollider)), SendMessageOptions.DontRequireReceiver);
+        }
+
+        static Weapon Inner(WeaponController w) { return Get<Weapon>(w, "_actualWeapon"); }
+
+        /// <summary>A weapon as the scene or a car prefab holds it: pivots, muzzle, particles, barrel or rocket, laser line.</summary>
+        static GameObject Gun(eWeaponType type, bool prefab)
+        {
+            Action<GameObject> set = g =>
+            {
+                GameObject pivotY = Child(g, "pivotY"), pivotX = Child(pivotY, "pivotX"), fx = Child(g, "fx", typeof(ParticleSystem), typeof(FlamethrowerController));
+                GameObject rocket = Prefab("rocket", r => Set(r.GetComponent<RocketController>(), "rocketMesh", r.GetComponent<MeshRenderer>()),
+                    typeof(Rigidbody), typeof(CapsuleCollider), typeof(MeshRenderer), typeof(AudioSource), typeof(RocketController));
+                Set(rocket.GetComponent<RocketController>(), "_iceExplosion", type == eWeaponType.SnowCannon);
+                WeaponController w = g.GetComponent<WeaponController>();
+                w.weaponType = type;
+                w.weaponProperties = new WeaponProperties
+                {
+                    MaxAmmo = 3, Damage = 10, Range = 40, FireRadius = 1, MissRatio = 5, RateOfFire = 4, ReloadTime = 1,
+                    Muzzle = Child(pivotX, "muzzle").transform, PivotX = pivotX.transform, PivotY = pivotY.transform,
+                    ParticleTransform = fx.transform, ParticleSystem = fx.GetComponent<ParticleSystem>(), audioClips = Clips(3),
+                    extraGameObjects = new[] { type == eWeaponType.RocketLauncher || type == eWeaponType.SnowCannon ? rocket : Child(g, "barrel"),
+                        Child(g, "laser", typeof(LineRenderer), typeof(LazahControllah)) },
+                };
+                object up = Get<object>(w, "Upgrades");
+                Set(up, "rateOfFirePerLevel", 4f); Set(up, "maxAmmoPerLevel", 2); Set(up, "damagePerLevel", 5f); Set(up, "reloadTimePerLevel", 0.5f);
+                Set(w, "Upgrades", up);
+            };
+            return prefab ? Prefab("gun", set, typeof(AudioSource), typeof(WeaponController)) : Make("gun", set, typeof(AudioSource), typeof(WeaponController));
+        }
+
+        static GameObject Module(string name, float maxSpeed, GameObject road)
+        {
+            return Prefab(name, g => { LevelModuleController m = g.GetComponent<LevelModuleController>(); m.maxSpeed = maxSpeed; m.enviromentList = new[] { road }; }, typeof(LevelModuleController));
+        }
+
+        /// <summary>The run's scene: store, audio, prefab list (car, effects, spawners), pool, effects, camera, GUIs with the HUD, and Game.</summary>
+        void World(int upgradeLevel = 0)
+        {
+            Store shop = Make("shop", typeof(Store)).GetComponent<Store>();
+            Store.Current = shop;
+            foreach (string u in new[] { "Handling", "Weight", "Armor" }) shop.AddProduct(new Product("CarF150" + u, "", "", "", 0));
+            foreach (eWeaponType w in Enum.GetValues(typeof(eWeaponType)))
+                foreach (string u in new[] { "RateOfFire", "ClipSize", "Damage", "ReloadTime" }) shop.AddProduct(new Product(w + u, "", "", "", upgradeLevel));
+            Make("audio", g =>
+            {
+                AudioController a = g.GetComponent<AudioController>();
+                Set(a, "_musicClips", Clips(3)); Set(a, "_audioClips", Clips(2)); Set(a, "_smallCrashClips", Clips(1)); Set(a, "_bigCrashClips", Clips(1)); a._SFX = Clips(2);
+            }, typeof(AudioController));
+
+            GameObject[] fx = new GameObject[11];
+            for (int i = 0; i < fx.Length; i++)
+                fx[i] = Prefab("fx" + i, null, typeof(ParticleSystem), typeof(MeshRenderer), typeof(PoolObject), i == 3 ? typeof(FlameController) : typeof(AudioSource));
+            fx[9] = Prefab("combo", g => Set(Child(g, "text", typeof(TextMesh), typeof(MeshRenderer), typeof(MultilanguageTextMesh), typeof(TextFadeOut))
+                .GetComponent<MultilanguageTextMesh>(), "_languageSettings", Langs()), typeof(Animation), typeof(PoolObject));
+            GameObject road = Prefab("road", null, typeof(PoolObject));
+            GameObject gun = Gun(eWeaponType.Machinegun, true);
+            carPrefab = Prefab("car", g =>
+            {
+                g.tag = "PlayerCar";
+                CarController c = g.GetComponent<CarController>();
+                Set(c, "_weaponHolder", Child(g, "WeaponHolder"));
+                object list = Get<object>(c, "_weaponList");
+                Set(list, "weapons", new[] { gun });
+                Set(c, "_weaponList", list);
+                Set(c, "_wheels", Enumerable.Range(0, 4).Select(i => Child(g, "wheel")).ToArray());
+                Set(c, "_wheelColliders", Enumerable.Range(0, 4).Select(i => Child(g, "wheelCollider", typeof(WheelCollider)).GetComponent<WheelCollider>()).ToArray());
+                c.armorLevels = new[] { new CarController.ArmorLevel { objectsToEnable = new GameObject[0], Health = 2 } };
+                c.acceleration = 1000;
+                Set(Child(g, "side", typeof(CapsuleCollider), typeof(PullAside)).GetComponent<PullAside>(), "_carController", c);
+            }, typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(CarController));
+            Make("prefabs", g =>
+            {
+                PrefabsList p = g.GetComponent<PrefabsList>();
+                Set(p, "PlayerCars", new[] { carPrefab });
+                Set(p, "Effects", fx);
+                Set(p, "Spawners", new[] { Module("menu", 35, road), road, Module("mission", 35, road), Module("tutorial", 35, road) });
+            }, typeof(PrefabsList));
+            Configuration.Instance.currentLanguage = 0;
+            Configuration.Instance.setTurnMode(eInputMode.turnTouchButton);
+            Make("pool", typeof(GlobalPool));
+            Make("vfx", typeof(VFXController));
+            cam = Make("Main Camera", g =>
+            {
+                g.tag = "MainCamera";
+                Set(g.GetComponent<CameraController>(), "_cameraSettings", new[]
+                {
+                    new CameraController.CameraSetting { Position = new Vector3(0, 6, -12), Rotation = new Vector3(20, 0, 0) },
+                    new CameraController.CameraSetting { Position = new Vector3(3, 4, -8), smooth = true },
+                });
+            }, typeof(Camera), typeof(CameraController)).GetComponent<CameraController>();
+
+            hud = Make("hud", g =>
+            {
+                HUDController h = g.GetComponent<HUDController>();
+                LabelsHud l = g.GetComponent<LabelsHud>();
+                foreach (string f in new[] { "FireInput1", "FireInput2", "MoveInput1", "MoveInput2" }) Set(h, f, Child(g, f));
+                foreach (string f in new[] { "bloodDownLeft", "bloodUpLeft", "bloodDownRight", "bloodUpRight" }) Set(h, f, Child(g, f, typeof(Animation)).GetComponent<Animation>());
+                foreach (string f in new[] { "LabelKills", "LabelScore", "LabelDistance" }) Set(l, f, Child(g, f, typeof(TextMesh)).GetComponent<TextMesh>());
+                Set(h, "_aimTransform", Child(g, "aim").transform);
+                Set(h, "_labelController", l);
+                GameObject ach = Child(g, "achievement", typeof(TextMesh), typeof(MeshRenderer), typeof(Animation), typeof(MultilanguageTextMesh));
+                Set(ach.GetComponent<MultilanguageTextMesh>(), "_languageSettings", Langs());
+                Set(l, "LabelAchievement", ach.GetComponent<MultilanguageTextMesh>());
+                Set(l, "healthBar", Child(g, "health").transform);
+                l.reloadingIndicator = Child(g, "reloading", typeof(Animation));
+                Child(l.reloadingIndicator, "icon");
+                l.ammoBar = Child(g, "ammo", typeof(Animation));
+            }, typeof(LabelsHud), typeof(HUDController)).GetComponent<HUDController>();
+            GuiBehaviour screen = Make("screen", typeof(GuiBehaviour)).GetComponent<GuiBehaviour>();
+            GUIPopup popup = Make("popup", typeof(GUIPopup)).GetComponent<GUIPopup>();
+            Camera guiCamera = Make("gui camera", typeof(Camera)).GetComponent<Camera>();
+            Make("gui", g =>
+            {
+                GuiManager m = g.GetComponent<GuiManager>();
+                GuiBehaviour[] guis = Enumerable.Repeat(screen, 12).ToArray();
+                guis[(int)GUIType.HUD] = hud;
+                Set(m, "GUIs", guis);
+                Set(m, "GUIPopup", popup);
+                m.guiCamera = guiCamera;
+            }, typeof(GuiManager));
+
+            EndlessLevelModuleController endless = new EndlessLevelModuleController();
+            Set(endless, "levelsToSpawn", new[] { Module("endless", 50, road) });
+            game = Make("game", g =>
+            {
+                Set(g.GetComponent<Game>(), "endlessLevelController", endless);
+                g.GetComponent<Game>().roadWidth = 9;
+            }, typeof(Game)).GetComponent<Game>();
+            Frames(1);
+        }
+
+        /// <summary>Starts the tutorial level, which goes straight to Play.</summary>
+        CarController Play(int upgradeLevel = 0)
+        {
+            World(upgradeLevel);
+            game.currentLevel = 2;
+            game.SetGameState(eGameState.Begin);
+            Frames(2);
+            return game.playerCar;
+        }
+
+        [Fact]
+        public void Begin_clears_the_last_run_spawns_car_and_spawner_and_endless_or_tutorial_play_while_a_mission_waits()
+        {
+            World();
+            Assert.Equal(eGameState.MainMenu, game.gameState);
+            CarController menuCar = game.playerCar;
+            game.kills = 7;
+            game.score = 50;
+
+            game.currentLevel = 2;
+            game.SetGameState(eGameState.Begin);
+            CarController car = game.playerCar;
+            Assert.NotSame(menuCar, car);
+            Assert.Equal(0, game.kills);
+            Assert.Equal(0f, game.score);
+            Assert.True(car.Stopped);
+            Assert.Equal(50f, car.transform.position.z);
+            Assert.Equal("tutorial(Clone)", game.levelController.name);
+            Frames(2);
+            Assert.True(menuCar == null);
+            Assert.Equal(eGameState.Play, game.gameState);
+            Assert.False(car.Stopped);
+            Assert.Equal(GUIType.HUD, GuiManager.instance.currentGUI);
+            Assert.Equal(car.transform.position.z - 12, cam.transform.position.z, 3);
+
+            game.currentLevel = 1;
+            game.SetGameState(eGameState.Begin);
+            Frames(5);
+            Assert.Equal(eGameState.Begin, game.gameState);
+            Assert.Equal(GUIType.MissionBrief, GuiManager.instance.currentGUI);
+            Assert.True(game.playerCar.Stopped);
+            Assert.Equal("mission(Clone)", game.levelController.name);
+
+            game.currentLevel = 0;
+            game.SetGameState(eGameState.Begin);
+            Frames(2);
+            Assert.Equal(eGameState.Play, game.gameState);
+            Assert.Equal("endless(Clone)", game.levelController.name);
+            Assert.Equal(50f, game.playerCar.maxSpeed);
+            Assert.Empty(EngineLoop.Errors);
+        }
+    }
+}
