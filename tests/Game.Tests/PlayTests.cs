@@ -208,5 +208,69 @@ namespace GameTests
             Assert.Equal(50f, game.playerCar.maxSpeed);
             Assert.Empty(EngineLoop.Errors);
         }
+
+        [Fact]
+        public void The_car_speeds_up_to_its_top_speed_turns_with_buttons_or_tilt_and_stays_on_the_road()
+        {
+            CarController car = Play();
+            CarController.Inputer input = car.getInputer();
+            Send(hud, "btn_rightOnPointerHold", new DragEventArgs());
+            Assert.Equal(1f, input.horizontal);
+            Frames(20);
+            Assert.Equal(35f, car.rigidbody.velocity.z, 3);
+            Assert.True(car.rigidbody.velocity.x > 0);
+            Assert.InRange(car.transform.rotation.eulerAngles.y, 1f, 25.01f);
+            Send(hud, "btn_leftOnPointerHold", new DragEventArgs());
+            Send(hud, "btn_rightOnPointerUp", new PointerEventArgs());
+            Assert.Equal(-1f, input.horizontal);
+            Send(hud, "btn_leftOnPointerUp", new PointerEventArgs());
+            Assert.Equal(0f, input.horizontal);
+
+            car.transform.position = new Vector3(20, 0, 80);
+            Send(hud, "btn_rightOnPointerHold", new DragEventArgs());
+            Frames(1);
+            Assert.Equal(8f, car.transform.position.x);
+            Assert.False(input.rightEnabled);
+            Assert.Equal(0f, input.horizontal);
+
+            Configuration.Instance.setTurnMode(eInputMode.turnAccelerometer);
+            Input.acceleration = new Vector3(-0.2f, 0, 0);
+            Frames(1);
+            Assert.Equal(-0.6f, input.horizontal, 3);
+            Input.acceleration = new Vector3(0.9f, 0, 0);
+            Frames(1);
+            Assert.Equal(1f, input.horizontal);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void Hud_fire_and_reload_work_the_cars_weapon_with_its_bought_upgrades()
+        {
+            CarController car = Play(1);
+            WeaponController gun = car.weapon;
+            Assert.Equal(5, gun.MaxAmmo);
+            Assert.Equal(15f, Inner(gun).damage);
+            Send(hud, "btn_fireOnPointerDown");
+            Frames(1);
+            Assert.Equal(4, gun.CurrentAmmo);
+            EngineLoop.Run(4, 1 / 32f);
+            Assert.Equal(3, gun.CurrentAmmo);
+            Send(hud, "btn_fireOnPointerUp");
+            EngineLoop.Run(8, 1 / 32f);
+            Assert.Equal(3, gun.CurrentAmmo);
+            Send(hud, "btn_reloadOnPointerDown");
+            EngineLoop.Run(15, 1 / 32f);
+            Assert.Equal(3, gun.CurrentAmmo);
+            EngineLoop.Run(2, 1 / 32f);
+            Assert.Equal(5, gun.CurrentAmmo);
+
+            GameObject pad = Make("aim_hud", g => g.GetComponent<BoxCollider>().size = new Vector3(4, 1, 1), typeof(BoxCollider));
+            Send(hud, "aim_hudOnPointerDown", new PointerEventArgs { gameObject = pad, position = new Vector2(1, 0) });
+            Assert.Equal(-27.5f, Mathf.DeltaAngle(0, Get<Transform>(hud, "_aimTransform").localRotation.eulerAngles.z), 2);
+            Assert.True(Inner(gun).FirePressed);
+            Send(hud, "aim_hudOnPointerUp", new PointerEventArgs { gameObject = pad });
+            Assert.False(Inner(gun).FirePressed);
+            Assert.Empty(EngineLoop.Errors);
+        }
     }
 }
