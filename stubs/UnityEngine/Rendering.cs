@@ -76,7 +76,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        Vector3[] _positions = new Vector3[0];
+        Vector3[] _positions = { Vector3.zero, Vector3.forward }; // a new line renderer has two points, as in Unity
         Color _startColor = Color.white, _endColor = Color.white;
         float _startWidth = 1f, _endWidth = 1f;
 

@@ -272,5 +272,65 @@ namespace GameTests
             Assert.False(Inner(gun).FirePressed);
             Assert.Empty(EngineLoop.Errors);
         }
+
+        [Fact]
+        public void Each_weapon_kind_fires_at_its_upgraded_rate_empties_its_clip_reloads_and_aims_as_its_mode_says()
+        {
+            World(1);
+            foreach (eWeaponType kind in new[] { eWeaponType.Machinegun, eWeaponType.Cal50, eWeaponType.Shotgun, eWeaponType.Minigun,
+                eWeaponType.FlameThrower, eWeaponType.RocketLauncher, eWeaponType.SnowCannon })
+            {
+                WeaponController w = Gun(kind, false).GetComponent<WeaponController>();
+                w.SetFirePressed(true);
+                int[] ammo = new int[60];
+                for (int f = 1; f < ammo.Length; f++) { EngineLoop.Step(1 / 32f); ammo[f] = w.CurrentAmmo; }
+                // 8 shots a second (4 frames apart), a clip of 5 and a reload of 0.5 s (16 frames) after one level of each upgrade;
+                // the minigun first spins its barrel up for a quarter of its reload time (8 frames).
+                int o = kind == eWeaponType.Minigun ? 8 : 0;
+                Assert.Equal(new[] { 4, 4, 3, 0, 0 }, new[] { 1, 4, 5, 17, 32 }.Select(f => ammo[o + f]));
+                Assert.InRange(ammo[o + 33], 4, 5);
+                Assert.Equal(15f, Inner(w).damage);
+                w.SetFirePressed(false);
+                if (kind == eWeaponType.RocketLauncher || kind == eWeaponType.SnowCannon)
+                {
+                    RocketController rocket = UnityEngine.Object.FindObjectsOfType<RocketController>().Last();
+                    Assert.Equal(15f, rocket.Damage);
+                    Assert.True(rocket.transform.position.z > w.transform.position.z);
+                    Hit(rocket, game.playerCar.gameObject, rocket.collider, game.playerCar.collider);
+                    Assert.False(rocket.collider.enabled);
+                }
+            }
+
+            WeaponController plasma = Gun(eWeaponType.PlasmaCannon, false).GetComponent<WeaponController>();
+            LineRenderer laser = plasma.GetComponentInChildren<LineRenderer>();
+            plasma.SetFirePressed(true);
+            EngineLoop.Run(2, 1 / 32f);
+            plasma.SetFirePressed(false);
+            EngineLoop.Step(1 / 32f);
+            Assert.False(laser.enabled);
+            plasma.SetFirePressed(true);
+            EngineLoop.Run(10, 1 / 32f);
+            plasma.SetFirePressed(false);
+            EngineLoop.Step(1 / 32f);
+            Assert.True(laser.enabled);
+            Assert.Equal(5, plasma.CurrentAmmo);
+
+            WeaponController aimed = Gun(eWeaponType.Machinegun, false).GetComponent<WeaponController>();
+            Transform yaw = aimed.weaponProperties.PivotY;
+            aimed.SetAutoAim(2, 4, 10);
+            aimed.SetAim(1);
+            aimed.SetFirePressed(true);
+            EngineLoop.Run(10, 1 / 32f);
+            Assert.Equal(15.6f, yaw.localRotation.eulerAngles.y, 1);
+            Assert.Equal(5, aimed.CurrentAmmo);
+            EngineLoop.Run(30, 1 / 32f);
+            Assert.Equal(55f, yaw.localRotation.eulerAngles.y, 2);
+            Assert.True(aimed.CurrentAmmo < 5);
+            aimed.SetFirePressed(false);
+            aimed.SetAutoAim(1, 20, 10);
+            EngineLoop.Run(10, 1 / 32f);
+            Assert.InRange(yaw.localRotation.eulerAngles.y, 0f, 0.1f);
+            Assert.Empty(EngineLoop.Errors);
+        }
     }
 }
