@@ -61,6 +61,33 @@ namespace GameTests
             return Prefab(name, g => { LevelModuleController m = g.GetComponent<LevelModuleController>(); m.maxSpeed = maxSpeed; m.enviromentList = new[] { road }; }, typeof(LevelModuleController));
         }
 
+        /// <summary>A pooled zombie with its limbs, hit collider, health bar, sounds and ragdoll, taken from the pool at (x, 0, z).</summary>
+        static ZombieController Zombie(float x, float z)
+        {
+            GameObject ragdoll = Prefab("ragdoll", null, typeof(Rigidbody), typeof(PoolObject));
+            GameObject prefab = Prefab("zombie", g =>
+            {
+                g.tag = "Enemy";
+                ZombieController zc = g.GetComponent<ZombieController>();
+                Set(zc, "_limbs", Array.CreateInstance(Get<Array>(zc, "_limbs").GetType().GetElementType(), 4));
+                Set(zc, "_animation", g.GetComponent<Animation>());
+                Set(zc, "_weaponCollider", Child(g, "hit", typeof(CapsuleCollider)).GetComponent<CapsuleCollider>());
+                GameObject bar = Child(g, "bar", typeof(HealthBar));
+                Set(bar.GetComponent<HealthBar>(), "_healthBar", Child(bar, "fill", typeof(SpriteRenderer)));
+                Set(zc, "_hip", Child(g, "hip").transform);
+                Set(zc, "_deathClips", Clips(1));
+                Set(zc, "_attackClips", Clips(1));
+                Set(zc, "_ragdoll", ragdoll);
+                Set(zc, "runOverAchievementType", AchievementType.runOverZ1);
+                zc._killPoints = 10;
+                zc.IAactive = true;
+                zc.MoveBoundaries = new Bounds(new Vector3(x, 0, z), new Vector3(4, 0, 4));
+            }, typeof(CapsuleCollider), typeof(Rigidbody), typeof(AudioSource), typeof(Animation), typeof(PoolObject), typeof(ZombieController));
+            return GlobalPool.instance.GetElement(prefab, new Vector3(x, 0, z), Quaternion.identity).GetComponent<ZombieController>();
+        }
+
+        static string Anim(ZombieController z) { return Get<string>(z, "_currentAnimation"); }
+
         /// <summary>The run's scene: store, audio, prefab list (car, effects, spawners), pool, effects, camera, GUIs with the HUD, and Game.</summary>
         void World(int upgradeLevel = 0)
         {
@@ -330,6 +357,71 @@ namespace GameTests
             aimed.SetAutoAim(1, 20, 10);
             EngineLoop.Run(10, 1 / 32f);
             Assert.InRange(yaw.localRotation.eulerAngles.y, 0f, 0.1f);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void Zombies_wander_aggro_chase_jump_die_under_the_car_or_gunfire_and_attached_ones_push_until_shaken_off()
+        {
+            CarController car = Play();
+            ZombieController walker = Zombie(3, 200);
+            Vector3 start = walker.transform.position;
+            Frames(3);
+            Assert.Equal("walk", Anim(walker));
+            Assert.NotEqual(start, walker.transform.position);
+
+            ZombieController chaser = Zombie(car.transform.position.x + 2, car.transform.position.z);
+            Frames(1);
+            Assert.Equal(eEnemy.Aggroed, chaser.state);
+            Frames(1);
+            Assert.Equal(eEnemy.Chasing, chaser.state);
+            Assert.Equal("run", Anim(chaser));
+            Frames(2);
+            Assert.Equal(eEnemy.OnAir, chaser.state);
+
+            ZombieController victim = Zombie(0, car.transform.position.z + 3);
+            Hit(victim, car.gameObject, victim.collider, car.collider);
+            Assert.Equal(eEnemy.Dead, victim.state);
+            Assert.Equal(1, game.kills);
+            Assert.Equal(10f, game.killScore);
+            Assert.Equal(1, game.achievements[(int)AchievementType.runOverZ1].quantity);
+            Assert.Equal(1, game.achievements[(int)AchievementType.runOverZTotal].quantity);
+
+            ZombieController target = Zombie(0, car.transform.position.z + 20);
+            target.GotShot(40, target.transform.position, Vector3.forward);
+            Assert.False(target.isDead());
+            target.GotShot(70, target.transform.position, Vector3.forward);
+            Assert.True(target.isDead());
+            Assert.Equal(2, game.kills);
+            Assert.Equal(20f, game.killScore);
+
+            ZombieController rider = Zombie(car.transform.position.x - 1.5f, car.transform.position.z);
+            Frames(1);
+            rider.IAactive = false;
+            rider.SetState(eEnemy.Attached);
+            car.AttachedEnemies.Add(rider);
+            float vx = car.rigidbody.velocity.x;
+            Frames(40);
+            Assert.True(car.rigidbody.velocity.x < vx - 10);
+            Click(hud, "btn_killAll");
+            Assert.Empty(car.AttachedEnemies);
+            Assert.True(rider.isDead());
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void A_zombie_falls_off_the_car_when_it_dies_in_a_car_state_and_falls_dead_otherwise()
+        {
+            CarController car = Play();
+            ZombieController idle = Zombie(5, 300);
+            ZombieController jumper = Zombie(car.transform.position.x + 2, car.transform.position.z);
+            Frames(4);
+            Assert.Equal(eEnemy.OnAir, jumper.state);
+            Hit(jumper, car.gameObject, jumper.collider, car.collider);
+            idle.Kill();
+            Assert.Equal("fallCar", Anim(jumper));
+            Assert.Equal("fallDead", Anim(idle));
+            Assert.True(jumper.isDead() && idle.isDead());
             Assert.Empty(EngineLoop.Errors);
         }
     }
