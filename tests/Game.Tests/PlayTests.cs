@@ -424,5 +424,122 @@ namespace GameTests
             Assert.True(jumper.isDead() && idle.isDead());
             Assert.Empty(EngineLoop.Errors);
         }
+
+        [Fact]
+        public void An_obstacle_hit_costs_health_and_speed_once_per_group_pulls_the_car_aside_crashes_it_at_zero_and_returns_to_the_pool()
+        {
+            CarController car = Play();
+            float z = car.transform.position.z;
+            GameObject groupPrefab = Prefab("obstacles", g =>
+            {
+                foreach (string n in new[] { "barrel", "crate" })
+                    Child(g, n, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer), typeof(ObstacleController), n == "barrel" ? typeof(Explodable) : typeof(Destroyable)).tag = "Obstacle";
+                Set(g.transform.Find("crate").GetComponent<Destroyable>(), "splashPrefab", Prefab("splash", null, typeof(ParticleSystem), typeof(PoolObject)));
+            }, typeof(PoolObject), typeof(ObstaclePoolManager));
+            GameObject group = GlobalPool.instance.GetElement(groupPrefab, new Vector3(0, 0, z + 5), Quaternion.identity);
+            ObstacleController barrel = group.transform.Find("barrel").GetComponent<ObstacleController>();
+            ObstacleController crate = group.transform.Find("crate").GetComponent<ObstacleController>();
+            Frames(1);
+            float speed = car.rigidbody.velocity.z;
+
+            Hit(car, barrel.gameObject, car.collider, barrel.collider);
+            Hit(barrel, car.gameObject, barrel.collider, car.collider);
+            Assert.Equal(1, car.health);
+            Assert.Equal(speed / 3, car.rigidbody.velocity.z, 3);
+            Assert.False(barrel.isActive || crate.isActive);
+            Assert.Equal(1, game.achievements[18].quantity);
+            Assert.NotNull(barrel.GetComponentInChildren<FlameController>());
+            Hit(car, crate.gameObject, car.collider, crate.collider);
+            Hit(crate, car.gameObject, crate.collider, car.collider);
+            Assert.Equal(1, car.health);
+
+            car.transform.position = new Vector3(0, 0, z + 20);
+            Frames(160);
+            Assert.False(group.GetComponent<PoolObject>().IsActive);
+            Assert.False(barrel.renderer.enabled);
+            Assert.Same(group, GlobalPool.instance.GetElement(groupPrefab, new Vector3(-3, 0, z + 22), Quaternion.identity));
+            Assert.True(barrel.isActive && barrel.renderer.enabled);
+
+            car.rigidbody.velocity = new Vector3(0, 0, 30);
+            Send(car.GetComponentInChildren<PullAside>(), "OnTriggerEnter", barrel.collider);
+            Frames(1);
+            Assert.True(car.rigidbody.velocity.x > 0);
+            Hit(car, barrel.gameObject, car.collider, barrel.collider);
+            Assert.Equal(0, car.health);
+            Assert.True(car.isCrashed);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void The_camera_follows_its_target_with_the_chosen_setting_and_shakes()
+        {
+            World();
+            Transform car = game.playerCar.transform;
+            cam.ChangeCamera(0);
+            car.position = new Vector3(2, 0, 120);
+            Frames(1);
+            Assert.Equal(new Vector3(2, 6, 108), cam.transform.position);
+            cam.ChangeCamera(1);
+            Frames(1);
+            Assert.Equal(4f, cam.transform.position.y);
+            Assert.Equal(112f, cam.transform.position.z);
+            Assert.InRange(cam.transform.position.x, 2.001f, 4.99f);
+
+            cam.ChangeCamera(0);
+            cam.ShakeCamera(0.5f, 1f, 10f);
+            float shake = 0;
+            for (int i = 0; i < 20; i++)
+            {
+                Frames(1);
+                shake = Mathf.Max(shake, (cam.transform.position - new Vector3(2, 6, 108)).magnitude);
+            }
+            Assert.True(shake > 0.01f);
+            Frames(10);
+            Assert.Equal(new Vector3(2, 6, 108), cam.transform.position);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        [Fact]
+        public void The_pool_hands_out_an_inactive_element_before_making_one_and_the_effects_play()
+        {
+            World();
+            GlobalPool pool = GlobalPool.instance;
+            GameObject prefab = Prefab("thing", null, typeof(PoolObject));
+            GameObject a = pool.GetElement(prefab), b = pool.GetElement(prefab);
+            Assert.NotSame(a, b);
+            Assert.Null(pool.GetElement(prefab, true));
+            a.GetComponent<PoolObject>().IsActive = false;
+            Assert.Same(a, pool.GetElement(prefab, new Vector3(1, 2, 3), Quaternion.identity));
+            Assert.Equal(new Vector3(1, 2, 3), a.transform.position);
+            b.GetComponent<PoolObject>().SetInactiveInTime(1);
+            Frames(51);
+            Assert.False(b.GetComponent<PoolObject>().IsActive);
+            Assert.Same(b, pool.GetElement(prefab, true));
+
+            VFXController vfx = VFXController.instance;
+            Vector3 p = new Vector3(0, 1, 60);
+            GameObject tank = Make("tank", typeof(Rigidbody), typeof(BoxCollider));
+            GameObject ragdoll = Prefab("ragdoll", r => Child(r, "arm", typeof(Rigidbody)), typeof(Rigidbody), typeof(PoolObject));
+            GameObject flame, carFlame;
+            vfx.BloodSplash(p, new Vector3(270, 0, 0), 2, 3);
+            vfx.Sparks(p, 15);
+            vfx.BloodSquirt(p, Vector3.up);
+            vfx.Explosion(p);
+            vfx.IceExplosion(p);
+            vfx.GoreExplosion(p);
+            vfx.ComboTextFadeEffect("x5", 1, p, Color.red);
+            vfx.ComboTextFadeEffectScreenSpace("+50", 1, new Vector2(10, 10), Color.green, 2);
+            flame = vfx.SetOnFire(tank.transform, Vector3.zero, Vector3.one, 1, 30);
+            vfx.CarExplosion(tank, p, 1000f, out carFlame);
+            vfx.CarExplosion(tank, p, Vector3.up);
+            vfx.CarExplosion(tank, p, Vector3.up, out carFlame);
+            vfx.CrashEnemyRagdoll(game.playerCar.transform, p, ragdoll);
+            vfx.EnemyRagdollExplosion(game.playerCar.transform, p, 100, 3, ragdoll, 2);
+            vfx.Clear();
+            Assert.Same(tank.transform, flame.transform.parent);
+            Frames(100);
+            Assert.False(flame.GetComponent<PoolObject>().IsActive);
+            Assert.Empty(EngineLoop.Errors);
+        }
     }
 }
