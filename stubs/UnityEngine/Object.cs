@@ -153,17 +153,29 @@ namespace UnityEngine
             return v is IEnumerable && (t.Namespace == "System.Collections.Generic" || t.Namespace == "System.Collections");
         }
 
+        // A struct of the game's own (not the engine's or the runtime's), whose references are remapped like a class's.
+        static bool IsOwnStruct(Type t)
+        {
+            return t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.Assembly != typeof(object).Assembly && t.Assembly != typeof(Object).Assembly;
+        }
+
         static object Remap(object v, Dictionary<object, object> map)
         {
             if (v == null) return null;
             if (v is Object uo) return map.TryGetValue(uo, out object m) ? m : v;
             Type t = v.GetType();
+            if (IsOwnStruct(t))
+            {
+                object copy = RuntimeHelpers.GetUninitializedObject(t);
+                CopyFields(v, copy, t, map);
+                return copy;
+            }
             if (t.IsValueType || v is string || v is Delegate) return v;
             if (map.TryGetValue(v, out object done)) return done;
             if (v is Array a)
             {
                 Type et = t.GetElementType();
-                if (a.Rank != 1 || et.IsValueType) return a.Clone();
+                if (a.Rank != 1 || et.IsValueType && !IsOwnStruct(et)) return a.Clone();
                 Array na = Array.CreateInstance(et, a.Length);
                 map[v] = na;
                 for (int i = 0; i < a.Length; i++) na.SetValue(Remap(a.GetValue(i), map), i);
