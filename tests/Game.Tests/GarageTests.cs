@@ -81,7 +81,7 @@ namespace GameTests
         static MultilanguageTextMesh Label(GameObject g)
         {
             MultilanguageTextMesh m = g.GetComponent<MultilanguageTextMesh>();
-            Set(m, "_languageSettings", Enumerable.Range(0, 4).Select(i => new LanguageSetting()).ToArray());
+            Set(m, "_languageSettings", Languages());
             return m;
         }
 

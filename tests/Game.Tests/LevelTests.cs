@@ -36,7 +36,7 @@ namespace GameTests
             GameObject fx = Prefab("fx", null, typeof(ParticleSystem), typeof(PoolObject));
             GameObject text = Prefab("text", null, typeof(Animation), typeof(PoolObject));
             Set(Child(text, "label", typeof(TextMesh), typeof(MeshRenderer), typeof(MultilanguageTextMesh), typeof(TextFadeOut)).GetComponent<MultilanguageTextMesh>(),
-                "_languageSettings", new[] { new LanguageSetting(), new LanguageSetting(), new LanguageSetting(), new LanguageSetting() });
+                "_languageSettings", Languages());
             GameObject[] effects = Enumerable.Repeat(fx, 13).ToArray();
             effects[(int)eEffectType.ComboTextFade] = text;
             effects[(int)eEffectType.GiftAnimation] = Prefab("giftAnim", null, typeof(CollectableAnimation));
@@ -100,12 +100,6 @@ namespace GameTests
             return game;
         }
 
-        // The engine's part: the car's collider enters a trigger.
-        static void Touch(Component trigger, CarController car)
-        {
-            trigger.gameObject.SendMessage("OnTriggerEnter", car.collider, SendMessageOptions.DontRequireReceiver);
-        }
-
         static float[] ModulesZ()
         {
             return UnityEngine.Object.FindObjectsOfType<LevelModuleController>().Select(m => m.transform.position.z).OrderBy(z => z).ToArray();
@@ -128,7 +122,7 @@ namespace GameTests
                 GameObject box = Make("gift", g => { Child(g, "box", typeof(MeshRenderer)); Child(g, "burst", typeof(ParticleSystem)); },
                     typeof(BoxCollider), typeof(CollectableController));
                 Frames(1);
-                Touch(box.transform, game.playerCar);
+                Trigger(box.transform, game.playerCar);
 
                 Assert.False(box.collider.enabled);
                 Assert.False(box.GetComponentInChildren<MeshRenderer>().enabled);
@@ -173,11 +167,11 @@ namespace GameTests
 
             RoadController first = UnityEngine.Object.FindObjectOfType<RoadController>();
             RoadSpawner firstSpawner = first.GetComponentInChildren<RoadSpawner>();
-            Touch(firstSpawner, car);
-            Touch(firstSpawner, car);
+            Trigger(firstSpawner, car);
+            Trigger(firstSpawner, car);
             RoadController second = UnityEngine.Object.FindObjectsOfType<RoadController>().Single(r => r != first);
             Assert.Equal(400f, second.transform.position.z);
-            Touch(second.GetComponentInChildren<RoadSpawner>(), car);
+            Trigger(second.GetComponentInChildren<RoadSpawner>(), car);
             Assert.Equal(800f, first.transform.position.z); // the passed road comes back ahead
             Assert.False(firstSpawner.collided);
             Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<RoadController>().Length);
@@ -237,11 +231,11 @@ namespace GameTests
             Assert.Equal(1, PlayerPrefs.GetInt("TutorialShown", 0));
             Assert.Equal(-1, car.health);
 
-            Touch(level.transform.Find("enableMove"), car);
+            Trigger(level.transform.Find("enableMove"), car);
             Assert.True(gui.movementEnabled && !gui.fireEnabled && !gui.reloadEnabled && !gui.pauseEnabled);
 
             Transform spawner = level.transform.Find("image");
-            Touch(spawner, car);
+            Trigger(spawner, car);
             Assert.False(spawner.collider.enabled);
             Frames(3);
             TapToDestroy shown = UnityEngine.Object.FindObjectOfType<TapToDestroy>();
@@ -256,11 +250,11 @@ namespace GameTests
             Assert.Equal(1f, Time.timeScale);
             Assert.True(gui.movementEnabled && !gui.fireEnabled);
 
-            Touch(level.transform.Find("enableAll"), car);
+            Trigger(level.transform.Find("enableAll"), car);
             Assert.True(gui.movementEnabled && gui.fireEnabled && gui.reloadEnabled && gui.pauseEnabled);
 
             car.transform.position = new Vector3(4, 0, 300);
-            Touch(level.transform.Find("center"), car);
+            Trigger(level.transform.Find("center"), car);
             Assert.Equal(-8f, car.rigidbody.velocity.x);
             car.transform.position = new Vector3(0, 0, 300);
             Frames(1);

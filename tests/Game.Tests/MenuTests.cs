@@ -21,7 +21,7 @@ namespace GameTests
         {
             MultilanguageTextMesh t = Child(parent, name, typeof(TextMesh), typeof(MeshRenderer), typeof(MultilanguageTextMesh)).GetComponent<MultilanguageTextMesh>();
             Set(t, "_stringID", id);
-            Set(t, "_languageSettings", Enumerable.Range(0, 4).Select(i => new LanguageSetting()).ToArray());
+            Set(t, "_languageSettings", Languages());
             return t;
         }
 

@@ -30,7 +30,7 @@ namespace GameTests
         static MultilanguageTextMesh Text(GameObject parent, string name)
         {
             MultilanguageTextMesh m = Node(parent, name, typeof(MeshRenderer), typeof(TextMesh), typeof(MultilanguageTextMesh)).GetComponent<MultilanguageTextMesh>();
-            Set(m, "_languageSettings", new[] { new LanguageSetting(), new LanguageSetting(), new LanguageSetting(), new LanguageSetting() });
+            Set(m, "_languageSettings", Languages());
             return m;
         }
 

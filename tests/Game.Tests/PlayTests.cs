@@ -15,8 +15,6 @@ namespace GameTests
 
         static AudioClip[] Clips(int n) { return Enumerable.Range(0, n).Select(i => new AudioClip("clip" + i, 1f)).ToArray(); }
 
-        static LanguageSetting[] Langs() { return Enumerable.Range(0, 4).Select(i => new LanguageSetting()).ToArray(); }
-
         static void Send(Component to, string message, object arg = null)
         {
             if (arg == null) to.gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
@@ -106,7 +104,7 @@ namespace GameTests
             for (int i = 0; i < fx.Length; i++)
                 fx[i] = Prefab("fx" + i, null, typeof(ParticleSystem), typeof(MeshRenderer), typeof(PoolObject), i == 3 ? typeof(FlameController) : typeof(AudioSource));
             fx[9] = Prefab("combo", g => Set(Child(g, "text", typeof(TextMesh), typeof(MeshRenderer), typeof(MultilanguageTextMesh), typeof(TextFadeOut))
-                .GetComponent<MultilanguageTextMesh>(), "_languageSettings", Langs()), typeof(Animation), typeof(PoolObject));
+                .GetComponent<MultilanguageTextMesh>(), "_languageSettings", Languages()), typeof(Animation), typeof(PoolObject));
             GameObject road = Prefab("road", null, typeof(PoolObject));
             GameObject gun = Gun(eWeaponType.Machinegun, true);
             carPrefab = Prefab("car", g =>
@@ -154,7 +152,7 @@ namespace GameTests
                 Set(h, "_aimTransform", Child(g, "aim").transform);
                 Set(h, "_labelController", l);
                 GameObject ach = Child(g, "achievement", typeof(TextMesh), typeof(MeshRenderer), typeof(Animation), typeof(MultilanguageTextMesh));
-                Set(ach.GetComponent<MultilanguageTextMesh>(), "_languageSettings", Langs());
+                Set(ach.GetComponent<MultilanguageTextMesh>(), "_languageSettings", Languages());
                 Set(l, "LabelAchievement", ach.GetComponent<MultilanguageTextMesh>());
                 Set(l, "healthBar", Child(g, "health").transform);
                 l.reloadingIndicator = Child(g, "reloading", typeof(Animation));

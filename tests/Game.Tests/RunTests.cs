@@ -40,7 +40,7 @@ namespace GameTests
         static MultilanguageTextMesh Multi(GameObject parent)
         {
             MultilanguageTextMesh m = Child(parent, "m", typeof(TextMesh), typeof(MultilanguageTextMesh)).GetComponent<MultilanguageTextMesh>();
-            Set(m, "_languageSettings", new[] { new LanguageSetting(), new LanguageSetting(), new LanguageSetting(), new LanguageSetting() });
+            Set(m, "_languageSettings", Languages());
             return m;
         }
 
@@ -245,11 +245,6 @@ namespace GameTests
             return a;
         }
 
-        static void Trigger(Component target, GameObject car)
-        {
-            target.gameObject.SendMessage("OnTriggerEnter", car.GetComponent<Collider>(), SendMessageOptions.RequireReceiver);
-        }
-
         [Fact]
         public void Kills_raise_the_combo_on_a_shrinking_timer_and_a_combo_of_five_pays_50_a_kill()
         {
@@ -284,7 +279,7 @@ namespace GameTests
             checkpoint.transform.position = new Vector3(0, 0, 200);
             Frames(1);
 
-            Trigger(checkpoint.transform, car.gameObject);
+            Trigger(checkpoint.transform, car);
             Frames(1);
             Assert.Equal(1, game.checkpointCount);
             Assert.False(checkpoint.collider.enabled);
@@ -306,7 +301,7 @@ namespace GameTests
             Assert.Equal(555f, goalHere.transform.position.z);
             game.achievements[(int)AchievementType.killZTotal].quantity = 5;
 
-            Trigger(goalHere, car.gameObject);
+            Trigger(goalHere, car);
             Assert.True(car.isCrashed);
             Assert.Equal(1, Configuration.Instance.GetMissionData(1).stars);
             Assert.Equal(0, Configuration.Instance.GetMissionData(2).stars);
@@ -323,7 +318,7 @@ namespace GameTests
             Frames(2);
             game.SetGameState(eGameState.Play);
             Frames(2);
-            Trigger(UnityEngine.Object.FindObjectOfType<GoalController>(), game.playerCar.gameObject);
+            Trigger(UnityEngine.Object.FindObjectOfType<GoalController>(), game.playerCar);
             Assert.Equal(1, Configuration.Instance.GetMissionData(1).stars);
             Assert.Equal(0f, game.score, 0);
             Frames(90);

@@ -73,7 +73,7 @@ namespace GameTests
             Missions(3);
             ZombieStore store = NewStore(100, 4);
             GameObject text = Make("text", typeof(TextMesh), typeof(MeshRenderer), typeof(MultilanguageTextMesh));
-            Set(text.GetComponent<MultilanguageTextMesh>(), "_languageSettings", new[] { new LanguageSetting(), new LanguageSetting(), new LanguageSetting(), new LanguageSetting() });
+            Set(text.GetComponent<MultilanguageTextMesh>(), "_languageSettings", Languages());
             GameObject background = Make("background", typeof(SpriteRenderer));
             GameObject popup = Make("popup", g =>
             {

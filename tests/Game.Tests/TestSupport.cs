@@ -145,6 +145,18 @@ namespace GameTests
             listener.gameObject.SendMessage(button + "OnClick", pointer, SendMessageOptions.DontRequireReceiver);
         }
 
+        /// <summary>A MultilanguageTextMesh's settings as the scene holds them: one for each language (en, es, pt, ru).</summary>
+        protected static LanguageSetting[] Languages()
+        {
+            return new[] { new LanguageSetting(), new LanguageSetting(), new LanguageSetting(), new LanguageSetting() };
+        }
+
+        /// <summary>The engine's part: the car's collider enters a trigger.</summary>
+        protected static void Trigger(Component trigger, Component car)
+        {
+            trigger.gameObject.SendMessage("OnTriggerEnter", car.collider, SendMessageOptions.RequireReceiver);
+        }
+
         protected static void Frames(int count = 1) { EngineLoop.Run(count); }
 
         protected static bool FramesUntil(Func<bool> done, int max = 2000) { return EngineLoop.RunUntil(done, max); }
