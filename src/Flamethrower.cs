@@ -5,10 +5,11 @@ public class Flamethrower : Weapon {
 	private Light flameLight;
 	private AudioSource startAudio;
 	private AudioSource loopAudio;
+	private FlamethrowerController flamething;
 	
 	public Flamethrower(WeaponProperties properties, Transform transform) : base(properties, transform)
 	{
-		FlamethrowerController flamething = _particleTransform.GetComponentInChildren<FlamethrowerController>();
+		flamething = _particleTransform.GetComponentInChildren<FlamethrowerController>();
 		flamething.fireDamageRate = 1/_rateOfFire;
 		flamething.damage = _damage;
 		flamething.timeOnFire = 3.0f;
@@ -41,7 +42,7 @@ public class Flamethrower : Weapon {
 		base(Transform, MaxAmmo, Damage, Range, FireRadius, MissRatio, Muzzle, PivotX, PivotY, 
 			ParticleTransform, ParticleSystem, HitLayers, RateOfFire, ReloadTime, null)
 	{
-		FlamethrowerController flamething = _particleTransform.GetComponentInChildren<FlamethrowerController>();
+		flamething = _particleTransform.GetComponentInChildren<FlamethrowerController>();
 		flamething.fireDamageRate = 1/_rateOfFire;
 		flamething.damage = _damage;
 		flamething.timeOnFire = 3.0f;
@@ -87,6 +88,8 @@ public class Flamethrower : Weapon {
 
 	protected override void Shoot()
 	{		
+		flamething.fireDamageRate = 1/_rateOfFire;
+		flamething.damage = _damage;
 		Vector3 velocity;
 		
 		if(carRigidBody) {

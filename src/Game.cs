@@ -930,7 +930,7 @@ public class Game : MonoBehaviour
         _achievements[(int)AchievementType.metersWithOutPickup].quantity = Mathf.Max(_achievements[(int)AchievementType.metersWithOutPickup].quantity, (int)playerCar.distanceWithoutPickUp);
         _achievements[(int)AchievementType.metersWithoutCrash].quantity = Mathf.Max(_achievements[(int)AchievementType.metersWithoutCrash].quantity, (int)playerCar.distanceWithoutCrash);
 
-        _achievements[(int)AchievementType.metersTotal].quantity += (int)check;
+        _achievements[(int)AchievementType.metersTotal].quantity = (int)_distance;
 
         _score += check * _pointsPerDistance;
 

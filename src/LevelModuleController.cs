@@ -89,6 +89,7 @@ public class LevelModuleController : MonoBehaviour {
 					zc.MoveBoundaries = new Bounds(transform.position + def.position, new Vector3(def.moveBoundsSize.x * moduleBlockSize.x, 0, def.moveBoundsSize.y * moduleBlockSize.y));
 					zc.IAactive = def.ia_active;
 					zc.MaxHealth = zc.baseHealth * zombieLifeMultiplier;
+					zc.Init();
 				}
 
 				newChild.transform.parent = lastParent;
@@ -157,6 +158,7 @@ public class LevelModuleController : MonoBehaviour {
 						zc.MaxHealth = zc.baseHealth * def.lifeMultiplier;
 					else 
 						zc.MaxHealth = zc.baseHealth * zombieLifeMultiplier;
+					zc.Init();
 				}
 			}
 		}

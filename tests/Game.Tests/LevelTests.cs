@@ -181,9 +181,10 @@ namespace GameTests
         [Fact]
         public void A_mission_module_places_its_obstacles_and_zombies_from_the_pools_as_the_car_comes_within_reach()
         {
-            GameObject barrel = Prefab("barrel", null, typeof(PoolObject)), zombie = Prefab("zombie", null, typeof(PoolObject));
+            GameObject barrel = Prefab("barrel", null, typeof(PoolObject)), zombie = ZombiePrefab(-2, 360);
             GameObject mission = Module("mission", 1000, 35, m =>
             {
+                m.zombieLifeMultiplier = 0.8f;
                 m.obstacleList.Add(new ObstaclePositionDef { position = new Vector3(3, 0, 200), rotation = new Vector3(0, 90, 0), obstacles = new List<GameObject> { barrel } });
                 m.zombieList.Add(new ZombiePositionDef { position = new Vector3(-2, 0, 300), zombies = new List<GameObject> { zombie } });
             });
@@ -202,8 +203,17 @@ namespace GameTests
             Assert.Equal("barrel Pool", placed.transform.parent.name);
             Assert.Null(GameObject.Find("zombie(Clone)"));
 
+            // a zombie back in the pool from an earlier module, at its full health of 100, is placed at this module's 80
+            ZombieController reused = GlobalPool.instance.GetElement(zombie).GetComponent<ZombieController>();
+            Frames(1);
+            reused.GetComponent<PoolObject>().IsActive = false;
             Drive(car, 220);
-            Assert.Equal(new Vector3(-2, 0, 360), GameObject.Find("zombie(Clone)").transform.position);
+            Assert.Equal(new Vector3(-2, 0, 360), reused.transform.position);
+            Assert.Equal(new[] { 80f, 80f }, new[] { reused.MaxHealth, Get<float>(reused, "_currentHealth") });
+            reused.MaxHealth = 200; // as an endless repeat leaves it
+            reused.GetComponent<PoolObject>().IsActive = false;
+            game.levelController.GenerateZombiesImmediate();
+            Assert.Equal(new[] { 80f, 80f }, new[] { reused.MaxHealth, Get<float>(reused, "_currentHealth") });
             Assert.Empty(EngineLoop.Errors);
         }
 

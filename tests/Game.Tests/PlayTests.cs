@@ -13,8 +13,6 @@ namespace GameTests
         HUDController hud;
         GameObject carPrefab;
 
-        static AudioClip[] Clips(int n) { return Enumerable.Range(0, n).Select(i => new AudioClip("clip" + i, 1f)).ToArray(); }
-
         static void Send(Component to, string message, object arg = null)
         {
             if (arg == null) to.gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
@@ -59,29 +57,10 @@ namespace GameTests
             return Prefab(name, g => { LevelModuleController m = g.GetComponent<LevelModuleController>(); m.maxSpeed = maxSpeed; m.enviromentList = new[] { road }; }, typeof(LevelModuleController));
         }
 
-        /// <summary>A pooled zombie with its limbs, hit collider, health bar, sounds and ragdoll, taken from the pool at (x, 0, z).</summary>
+        /// <summary>A pooled zombie taken from the pool at (x, 0, z).</summary>
         static ZombieController Zombie(float x, float z)
         {
-            GameObject ragdoll = Prefab("ragdoll", null, typeof(Rigidbody), typeof(PoolObject));
-            GameObject prefab = Prefab("zombie", g =>
-            {
-                g.tag = "Enemy";
-                ZombieController zc = g.GetComponent<ZombieController>();
-                Set(zc, "_limbs", Array.CreateInstance(Get<Array>(zc, "_limbs").GetType().GetElementType(), 4));
-                Set(zc, "_animation", g.GetComponent<Animation>());
-                Set(zc, "_weaponCollider", Child(g, "hit", typeof(CapsuleCollider)).GetComponent<CapsuleCollider>());
-                GameObject bar = Child(g, "bar", typeof(HealthBar));
-                Set(bar.GetComponent<HealthBar>(), "_healthBar", Child(bar, "fill", typeof(SpriteRenderer)));
-                Set(zc, "_hip", Child(g, "hip").transform);
-                Set(zc, "_deathClips", Clips(1));
-                Set(zc, "_attackClips", Clips(1));
-                Set(zc, "_ragdoll", ragdoll);
-                Set(zc, "runOverAchievementType", AchievementType.runOverZ1);
-                zc._killPoints = 10;
-                zc.IAactive = true;
-                zc.MoveBoundaries = new Bounds(new Vector3(x, 0, z), new Vector3(4, 0, 4));
-            }, typeof(CapsuleCollider), typeof(Rigidbody), typeof(AudioSource), typeof(Animation), typeof(PoolObject), typeof(ZombieController));
-            return GlobalPool.instance.GetElement(prefab, new Vector3(x, 0, z), Quaternion.identity).GetComponent<ZombieController>();
+            return GlobalPool.instance.GetElement(ZombiePrefab(x, z), new Vector3(x, 0, z), Quaternion.identity).GetComponent<ZombieController>();
         }
 
         static string Anim(ZombieController z) { return Get<string>(z, "_currentAnimation"); }
@@ -315,6 +294,11 @@ namespace GameTests
                 Assert.Equal(new[] { 4, 4, 3, 0, 0 }, new[] { 1, 4, 5, 17, 32 }.Select(f => ammo[o + f]));
                 Assert.InRange(ammo[o + 33], 4, 5);
                 Assert.Equal(15f, Inner(w).damage);
+                if (kind == eWeaponType.FlameThrower)
+                {
+                    FlamethrowerController flame = w.GetComponentInChildren<FlamethrowerController>();
+                    Assert.Equal(new[] { 15f, 1 / 8f }, new[] { flame.damage, flame.fireDamageRate });
+                }
                 w.SetFirePressed(false);
                 if (kind == eWeaponType.RocketLauncher || kind == eWeaponType.SnowCannon)
                 {

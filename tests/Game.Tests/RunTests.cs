@@ -223,12 +223,13 @@ namespace GameTests
             CarController car = StartMission();
             Assert.Equal(GUIType.HUD, GuiManager.instance.currentGUI);
 
-            car.transform.position += Vector3.forward * 100;
             game.kills = 3;
             game.killScore = 60;
+            for (int f = 0; f < 200; f++) { car.transform.position += Vector3.forward * 0.5f; Frames(1); }
             Frames(15);
 
             Assert.Equal(100f, game.distance, 0);
+            Assert.Equal(100, game.achievements[(int)AchievementType.metersTotal].quantity);
             Assert.Equal(100f, game.score, 0);
             Assert.Equal(160f, game.TotalScore, 0);
             Assert.Equal("3", hudLabels[0].text);

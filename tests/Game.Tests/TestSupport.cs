@@ -2,6 +2,7 @@
 // serialized fields set by name, and clicks sent the way GuiController sends them.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -155,6 +156,32 @@ namespace GameTests
         protected static void Trigger(Component trigger, Component car)
         {
             trigger.gameObject.SendMessage("OnTriggerEnter", car.collider, SendMessageOptions.RequireReceiver);
+        }
+
+        protected static AudioClip[] Clips(int n) { return Enumerable.Range(0, n).Select(i => new AudioClip("clip" + i, 1f)).ToArray(); }
+
+        /// <summary>A zombie prefab with its limbs, hit collider, health bar, sounds and ragdoll, wandering around (x, 0, z).</summary>
+        protected static GameObject ZombiePrefab(float x, float z)
+        {
+            GameObject ragdoll = Prefab("ragdoll", null, typeof(Rigidbody), typeof(PoolObject));
+            return Prefab("zombie", g =>
+            {
+                g.tag = "Enemy";
+                ZombieController zc = g.GetComponent<ZombieController>();
+                Set(zc, "_limbs", Array.CreateInstance(Get<Array>(zc, "_limbs").GetType().GetElementType(), 4));
+                Set(zc, "_animation", g.GetComponent<Animation>());
+                Set(zc, "_weaponCollider", Child(g, "hit", typeof(CapsuleCollider)).GetComponent<CapsuleCollider>());
+                GameObject bar = Child(g, "bar", typeof(HealthBar));
+                Set(bar.GetComponent<HealthBar>(), "_healthBar", Child(bar, "fill", typeof(SpriteRenderer)));
+                Set(zc, "_hip", Child(g, "hip").transform);
+                Set(zc, "_deathClips", Clips(1));
+                Set(zc, "_attackClips", Clips(1));
+                Set(zc, "_ragdoll", ragdoll);
+                Set(zc, "runOverAchievementType", AchievementType.runOverZ1);
+                zc._killPoints = 10;
+                zc.IAactive = true;
+                zc.MoveBoundaries = new Bounds(new Vector3(x, 0, z), new Vector3(4, 0, 4));
+            }, typeof(CapsuleCollider), typeof(Rigidbody), typeof(AudioSource), typeof(Animation), typeof(PoolObject), typeof(ZombieController));
         }
 
         protected static void Frames(int count = 1) { EngineLoop.Run(count); }
