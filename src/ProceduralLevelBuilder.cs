@@ -1,7 +1,6 @@
 /*
- * Holds the serializable placement records for procedurally built levels: where zombies spawn and
- * with which prefabs, where obstacles go and how they may be rotated, plus material texture sets,
- * spawner kinds and zombie kinds.
+ * Holds, for procedurally built levels, the serializable material texture sets, spawner kinds and
+ * zombie kinds.
  */
 using UnityEngine;
 using System;
@@ -9,7 +8,7 @@ using System.Collections.Generic;
 using RootMotion.FinalIK;
 
 /// <summary>
-/// Serializable lets Unity store these structs and show them in the Inspector.
+/// Serializable lets Unity store this struct and show it in the Inspector.
 /// </summary>
 [Serializable]
 internal struct MaterialDefinition

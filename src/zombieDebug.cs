@@ -1,6 +1,5 @@
 using UnityEngine;
 
-
 [RequireComponent(typeof(ZombieController))]
 [ExecuteInEditMode]
 public class zombieDebug : MonoBehaviour {

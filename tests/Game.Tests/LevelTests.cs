@@ -271,5 +271,48 @@ namespace GameTests
             Assert.Equal(0f, car.rigidbody.velocity.x);
             Assert.Empty(EngineLoop.Errors);
         }
+
+        [Fact]
+        public void The_level_tool_reads_zombie_and_obstacle_placeholders_into_the_module_lists()
+        {
+            GameObject zombie = new GameObject("zombie");
+            GameObject barrel = new GameObject("barrel");
+            GameObject module = Make("Module", typeof(LevelModuleController), typeof(LevelModuleCreatorHelper));
+            LevelModuleController controller = module.GetComponent<LevelModuleController>();
+            controller.zombieLifeMultiplier = 3f;
+
+            GameObject far = Child(module, "far", typeof(ZombiePlaceHolder));
+            far.transform.localPosition = new Vector3(2, 0, 300);
+            ZombiePlaceHolder farZombies = far.GetComponent<ZombiePlaceHolder>();
+            farZombies.zombies = new List<GameObject> { zombie, zombie };
+            farZombies.spawnArea = new Vector2(4, 6);
+            farZombies.lifeMultiplier = 2f;
+            GameObject near = Child(module, "near", typeof(ZombiePlaceHolder));
+            near.transform.localPosition = new Vector3(0, 0, 100);
+            near.GetComponent<ZombiePlaceHolder>().zombies = new List<GameObject> { zombie };
+            GameObject obstacle = Child(module, "obstacle", typeof(ObstaclePlaceHolder));
+            obstacle.transform.localPosition = new Vector3(-3, 0, 150);
+            obstacle.transform.localRotation = Quaternion.Euler(0, 90, 0);
+            ObstaclePlaceHolder obstacles = obstacle.GetComponent<ObstaclePlaceHolder>();
+            obstacles.obstacles = new List<GameObject> { barrel };
+            obstacles.canFlip = true;
+
+            LevelModuleCreatorHelper helper = module.GetComponent<LevelModuleCreatorHelper>();
+            helper.ReadZombies();
+            helper.ReadObstacles();
+
+            Assert.Equal(2, controller.zombieList.Count);
+            Assert.Equal(100f, controller.zombieList[0].position.z);
+            Assert.Equal(3f, controller.zombieList[0].lifeMultiplier);
+            Assert.Equal(300f, controller.zombieList[1].position.z);
+            Assert.Equal(2, controller.zombieList[1].zombies.Count);
+            Assert.Equal(new Vector2(4, 6), controller.zombieList[1].spawnArea);
+            Assert.Equal(2f, controller.zombieList[1].lifeMultiplier);
+            ObstaclePositionDef read = Assert.Single(controller.obstacleList);
+            Assert.Equal(new Vector3(-3, 0, 150), read.position);
+            Assert.Equal(90f, read.rotation.y, 3);
+            Assert.True(read.canFlip);
+            Assert.Same(barrel, read.obstacles[0]);
+        }
     }
 }

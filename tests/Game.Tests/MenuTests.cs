@@ -1,4 +1,4 @@
-// Issue 6, jobs 1-5: screen switching and popups, main menu, mode selection, level selection and mission brief,
+// Screen switching and popups, main menu, mode selection, level selection and mission brief,
 // through the game's own screens in a scene built as the game's boot and menu scenes hold it.
 using System;
 using System.Linq;

@@ -1,6 +1,6 @@
-// The loading screens: FirstScene (the first scene: ad text, load of "SceneLoading" with bar and percent)
-// and PreLoading (loads its scene, then writes its percent into the "TextPercent" text). The start itself
-// (Main to "SceneMainMenu" behind the curtain) is played by examples/Host.
+// The start (Main to "SceneMainMenu" behind the curtain, as examples/Host plays the engine's part) and the
+// loading screens: FirstScene (the first scene: ad text, load of "SceneLoading" with bar and percent)
+// and PreLoading (loads its scene, then writes its percent into the "TextPercent" text).
 using BxLib.BxAds;
 using UnityEngine;
 using Xunit;
@@ -18,6 +18,18 @@ namespace GameTests
                 Set(first, "textLoading", Child(go, "TextLoading", typeof(TextMesh)).GetComponent<TextMesh>());
                 Set(first, "adStartText", Child(go, "AdText", typeof(TextMesh)).GetComponent<TextMesh>());
             }, typeof(FirstScene)).GetComponent<FirstScene>();
+        }
+
+        [Fact]
+        public void Main_reaches_the_main_menu_behind_the_curtain_with_the_saved_settings()
+        {
+            PlayerPrefs.SetInt("Music", 0);
+            PlayerPrefs.SetFloat("HighScore", 1234f);
+
+            Assert.Equal(0, Program.Main());
+            Assert.Equal("SceneMainMenu", Application.loadedLevelName);
+            Assert.False(Configuration.Instance.getMusic());
+            Assert.Equal(1234f, Configuration.Instance.GetHighScore());
         }
 
         [Fact]
