@@ -1,12 +1,15 @@
 // Stand-in for BxLib's BxAds singleton (ads, banners, rewarded video, game services and
 // language strings); not the real library. No ad is ever there: a win, lose, exit or load ad
 // is at once reported closed to the listeners, no rewarded ad or banner is available, and game
-// services, rate and share do nothing. Language strings come from the embedded Languages.json.
+// services, rate and share do nothing. The application language is kept across starts in the
+// engine's PlayerPrefs (the machine's culture until one is set). Language strings come from the
+// embedded Languages.json; a language with no table there reads the English one.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text.Json;
+using UnityEngine;
 
 namespace BxLib.BxAds
 {
@@ -20,7 +23,7 @@ namespace BxLib.BxAds
         private readonly List<IBXListener> listeners = new List<IBXListener>();
         private bool adsEnabled = true;
         private int adReward;
-        private string language = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
+        private const string LanguageKey = "BxAdsApplicationLanguage";
 
         public static BxAds GetInstance()
         {
@@ -46,16 +49,17 @@ namespace BxLib.BxAds
         }
 
         // Text
-        public void SetApplicationLanguage(string lang) { language = lang; }
-        public string GetApplicationLanguage() { return language; }
+        public void SetApplicationLanguage(string lang) { PlayerPrefs.SetString(LanguageKey, lang); }
+        public string GetApplicationLanguage() { return PlayerPrefs.GetString(LanguageKey, CultureInfo.CurrentCulture.TwoLetterISOLanguageName); }
         public string GetStringProperty(string key, string defaultValue) { return defaultValue; }
 
         public string GetLanguageValue(string key)
         {
             Dictionary<string, string> table;
             string value;
-            if (key != null && language != null && Languages().TryGetValue(language, out table)
-                && table.TryGetValue(key, out value))
+            if (!Languages().TryGetValue(GetApplicationLanguage(), out table))
+                table = Languages()["en"];
+            if (key != null && table.TryGetValue(key, out value))
                 return value;
             return key;
         }

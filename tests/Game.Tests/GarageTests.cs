@@ -136,6 +136,7 @@ namespace GameTests
             Press("CarNext");                       // CarBuggy, 2000 Cash
             Press("CarBuy");
             Assert.True(Ui("_guiConfirmProduct").activeSelf);
+            Assert.StartsWith("Buy for 2,000 <quad", Get<MultilanguageTextMesh>(garage, "_guiConfirmText").text.text);
             Press("CancelProductTransaction");
             Assert.False(Ui("_guiConfirmProduct").activeSelf);
             Assert.Equal(2500f, Cash);

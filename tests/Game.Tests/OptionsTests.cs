@@ -221,6 +221,20 @@ namespace GameTests
         }
 
         [Fact]
+        public void The_language_chosen_in_the_options_is_the_language_of_the_next_start()
+        {
+            World();
+            Click(menu, "btn_options");
+            Assert.True(FramesUntil(() => opt.inputActive, 50));
+            for (int i = 0; i < 3; i++) Click(opt, "btIdiomas");
+
+            SetStatic(typeof(Configuration), "g_instance", null);
+            SetStatic(typeof(BxAds), "instance", null);
+            Assert.Equal(3, Configuration.Instance.currentLanguage);
+            Assert.Equal("Вы действительно хотите выйти?", BxAds.GetInstance().GetLanguageValue("lblConfirmQuit"));
+        }
+
+        [Fact]
         public void Pause_stops_time_and_resume_restart_and_menu_go_on_saving_the_run()
         {
             World();
