@@ -11,8 +11,6 @@ namespace UnityEngine
     {
         float _length;
 
-        public AnimationClip() { }
-
         /// <summary>The stand-in's own constructor (not the engine's): a clip with a name and a length in seconds.</summary>
         public AnimationClip(string name, float length) { this.name = name; _length = length; }
 
@@ -63,8 +61,6 @@ namespace UnityEngine
             new ConditionalWeakTable<Animation, Dictionary<string, AnimationState>>();
 
         public AnimationClip clip;
-
-        public Animation() { }
 
         Dictionary<string, AnimationState> StateTable { get { return States.GetValue(this, a => new Dictionary<string, AnimationState>()); } }
 
@@ -140,8 +136,6 @@ namespace UnityEngine
         Vector3[] _ikPositions = new Vector3[4];
         Quaternion[] _ikRotations = new Quaternion[4];
         float[] _ikPositionWeights = new float[4], _ikRotationWeights = new float[4];
-
-        public Animator() { }
 
         // Copy on write, so a clone made field by field never shares a change.
         static T[] With<T>(T[] list, AvatarIKGoal goal, T value)

@@ -17,8 +17,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        internal readonly Type requiredType;
-        public RequireComponent(Type requiredComponent) { requiredType = requiredComponent; }
+        public RequireComponent(Type requiredComponent) { }
     }
 
     /// <summary>Marks a behaviour the editor also runs outside play mode.</summary>
@@ -29,15 +28,13 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {
-        internal readonly string menuName;
-        public AddComponentMenu(string menuName) { this.menuName = menuName; }
+        public AddComponentMenu(string menuName) { }
     }
 
     /// <summary>The range the editor allows for a number field.</summary>
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        internal readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 }

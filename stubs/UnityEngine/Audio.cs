@@ -21,8 +21,6 @@ namespace UnityEngine
     {
         static float _volume = 1f;
 
-        public AudioListener() { }
-
         /// <summary>The master volume, 0..1 (1 at start).</summary>
         public static float volume
         {
@@ -40,8 +38,6 @@ namespace UnityEngine
         public float pitch = 1f;
         public bool loop;
         public bool ignoreListenerVolume;
-
-        public AudioSource() { }
 
         public bool isPlaying { get { return _playing; } }
 

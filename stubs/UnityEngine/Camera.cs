@@ -18,8 +18,6 @@ namespace UnityEngine
         /// <summary>Where the camera draws on the screen, in 0..1 of the screen.</summary>
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
-        public Camera() { }
-
         /// <summary>The first enabled camera on an active GameObject tagged "MainCamera", or null.</summary>
         public static Camera main
         {

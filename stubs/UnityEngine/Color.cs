@@ -1,7 +1,10 @@
 // Part of the engine stand-in (stubs/UnityEngine): stands in for UnityEngine.Color (float channels 0..1)
 // and UnityEngine.Color32 (byte channels). Real values, written from the game's calls.
 using System;
-using System.Globalization;
+
+// == and != compare within a tolerance; Equals and GetHashCode are left to the runtime's field-by-field
+// ones (nothing of the game calls them), so the compiler's reminder is turned off.
+#pragma warning disable CS0660, CS0661
 
 namespace UnityEngine
 {
@@ -36,20 +39,6 @@ namespace UnityEngine
                 && Math.Abs(x.b - y.b) < 1e-5f && Math.Abs(x.a - y.a) < 1e-5f;
         }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
-
-        public override bool Equals(object other)
-        {
-            if (!(other is Color)) return false;
-            Color c = (Color)other;
-            return r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a);
-        }
-
-        public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 
     public struct Color32

@@ -12,7 +12,7 @@ namespace UnityEngine
 
     public enum KeyCode { None = 0, Escape = 27 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     /// <summary>How Rigidbody.AddForce reads its vector: a force or acceleration over one physics step, or at once.</summary>
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }

@@ -83,15 +83,11 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A half line: origin and unit direction.</summary>
+    /// <summary>A half line from origin along direction. The game only hands it to the physics queries,
+    /// which hit nothing, so the stand-in keeps neither.</summary>
     public struct Ray
     {
-        Vector3 _origin, _direction;
-
-        public Ray(Vector3 origin, Vector3 direction) { _origin = origin; _direction = direction.normalized; }
-
-        public Vector3 origin { get { return _origin; } }
-        public Vector3 direction { get { return _direction; } }
+        public Ray(Vector3 origin, Vector3 direction) { }
     }
 
     /// <summary>A set of layers as a bit mask (bit n = layer n).</summary>
@@ -140,13 +136,6 @@ namespace UnityEngine
             m.m10 = cx.y; m.m11 = cy.y; m.m12 = cz.y; m.m13 = pos.y;
             m.m20 = cx.z; m.m21 = cy.z; m.m22 = cz.z; m.m23 = pos.z;
             return m;
-        }
-
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            return new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03,
-                               m10 * p.x + m11 * p.y + m12 * p.z + m13,
-                               m20 * p.x + m21 * p.y + m22 * p.z + m23);
         }
     }
 }

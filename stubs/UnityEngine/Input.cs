@@ -1,7 +1,7 @@
 // Part of the engine stand-in (stubs/UnityEngine): stands in for UnityEngine.Input, Screen and Touch, the
 // device. Their state is plain static data: nothing pressed by default; a test or the example sets it with
-// the stand-in's own setters (SetKeyDown, SetMouseButton, SetMouseButtonDown, SetMouseButtonUp and the
-// property setters) and clears it itself; EngineLoop.Reset puts the defaults back.
+// the stand-in's own setter SetKeyDown and the property setters, and clears it itself; no mouse button is
+// ever pressed. EngineLoop.Reset puts the defaults back.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,32 +9,23 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        static readonly HashSet<int> buttonsHeld = new HashSet<int>(), buttonsDown = new HashSet<int>(), buttonsUp = new HashSet<int>();
         static Touch[] _touches = new Touch[0];
 
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetMouseButton(int button) { return buttonsHeld.Contains(button); }
-        public static bool GetMouseButtonDown(int button) { return buttonsDown.Contains(button); }
-        public static bool GetMouseButtonUp(int button) { return buttonsUp.Contains(button); }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
 
         public static Vector3 mousePosition { get; set; }
         public static Vector3 acceleration { get; set; }
         public static Touch[] touches { get { return _touches; } set { _touches = value ?? new Touch[0]; } }
 
-        // The stand-in's own setters (not Unity's API).
-        public static void SetKeyDown(KeyCode key, bool down) { Set(keysDown, key, down); }
-        public static void SetMouseButton(int button, bool held) { Set(buttonsHeld, button, held); }
-        public static void SetMouseButtonDown(int button, bool down) { Set(buttonsDown, button, down); }
-        public static void SetMouseButtonUp(int button, bool up) { Set(buttonsUp, button, up); }
-
-        static void Set<T>(HashSet<T> set, T item, bool on) { if (on) set.Add(item); else set.Remove(item); }
+        // The stand-in's own setter (not Unity's API).
+        public static void SetKeyDown(KeyCode key, bool down) { if (down) keysDown.Add(key); else keysDown.Remove(key); }
 
         internal static void Reset()
         {
             keysDown.Clear();
-            buttonsHeld.Clear();
-            buttonsDown.Clear();
-            buttonsUp.Clear();
             mousePosition = Vector3.zero;
             acceleration = Vector3.zero;
             _touches = new Touch[0];

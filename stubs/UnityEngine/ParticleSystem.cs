@@ -1,5 +1,5 @@
 // Part of the engine stand-in (stubs/UnityEngine): stands in for UnityEngine.ParticleSystem.
-// Nothing is simulated: it keeps its settings and whether it plays; there are never collision events.
+// Nothing is simulated: it keeps its settings, plays nothing and never reports a collision event.
 using System;
 
 namespace UnityEngine
@@ -12,21 +12,15 @@ namespace UnityEngine
             public Vector3 intersection { get; private set; }
         }
 
-        bool _playing;
-
         public float emissionRate = 10f;
         public bool enableEmission = true;
         public float startSpeed = 5f;
         public float startSize = 1f;
         public float startLifetime = 5f;
 
-        public ParticleSystem() { }
+        public void Play() { }
 
-        public bool isPlaying { get { return _playing; } }
-
-        public void Play() { _playing = true; }
-
-        public void Stop() { _playing = false; }
+        public void Stop() { }
 
         public void Clear() { }
 

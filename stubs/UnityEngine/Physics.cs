@@ -6,10 +6,7 @@ using System;
 
 namespace UnityEngine
 {
-    public class PhysicMaterial : Object
-    {
-        public PhysicMaterial() { }
-    }
+    public class PhysicMaterial : Object { }
 
     public class Rigidbody : Component
     {
@@ -21,8 +18,6 @@ namespace UnityEngine
         public float drag;
         public float angularDrag = 0.05f;
         public RigidbodyConstraints constraints;
-
-        public Rigidbody() { }
 
         /// <summary>The transform's world position.</summary>
         public Vector3 position
@@ -92,8 +87,6 @@ namespace UnityEngine
         public bool enabled = true;
         public PhysicMaterial material;
 
-        public Collider() { }
-
         /// <summary>World box of the collider; here a unit box at the transform's position.</summary>
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
 
@@ -105,8 +98,6 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 size = Vector3.one;
-
-        public BoxCollider() { }
 
         /// <summary>The box's center in world space, its size scaled by the transform's world scale (rotation ignored).</summary>
         public override Bounds bounds
@@ -124,14 +115,9 @@ namespace UnityEngine
         public Vector3 center;
         public float height = 2f;
         public float radius = 0.5f;
-
-        public CapsuleCollider() { }
     }
 
-    public class MeshCollider : Collider
-    {
-        public MeshCollider() { }
-    }
+    public class MeshCollider : Collider { }
 
     public struct JointSpring
     {
@@ -144,8 +130,6 @@ namespace UnityEngine
         public float suspensionDistance = 0.1f;
         public JointSpring suspensionSpring;
 
-        public WheelCollider() { }
-
         /// <summary>Always false: nothing simulates the wheel touching the ground.</summary>
         public bool isGrounded { get { return false; } }
     }
@@ -154,8 +138,6 @@ namespace UnityEngine
     {
         public Rigidbody connectedBody;
         public Vector3 connectedAnchor;
-
-        public CharacterJoint() { }
     }
 
     /// <summary>A point where two colliders touch, as seen from thisCollider.</summary>

@@ -1,7 +1,7 @@
 // Part of the engine stand-in (stubs/UnityEngine): stands in for UnityEngine.PlayerPrefs, a real store kept in
 // memory and in "PlayerPrefs.txt" under Application.persistentDataPath. One line a key:
 // "<i|f|s>\t<key>\t<value>", with '\\', tab, newline and carriage return escaped as \\, \t, \n and \r.
-// It is read on first use and again whenever persistentDataPath changes; every Set and Delete writes the file.
+// It is read on first use and again whenever persistentDataPath changes; every Set and DeleteAll writes the file.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -17,12 +17,10 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) { return Load().TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return Load().TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Load().TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return Load().ContainsKey(key); }
 
         public static void SetInt(string key, int value) { Load()[key] = value; Save(); }
         public static void SetFloat(string key, float value) { Load()[key] = value; Save(); }
         public static void SetString(string key, string value) { Load()[key] = value ?? ""; Save(); }
-        public static void DeleteKey(string key) { Load().Remove(key); Save(); }
         public static void DeleteAll() { Load().Clear(); Save(); }
 
         public static void Save()

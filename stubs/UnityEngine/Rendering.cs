@@ -14,8 +14,6 @@ namespace UnityEngine
         public bool useLightProbes;
         public Transform lightProbeAnchor;
 
-        public Renderer() { }
-
         // A renderer with nothing set gets one plain material, as the engine's default one.
         Material[] Materials()
         {
@@ -61,17 +59,12 @@ namespace UnityEngine
         }
     }
 
-    public class MeshRenderer : Renderer
-    {
-        public MeshRenderer() { }
-    }
+    public class MeshRenderer : Renderer { }
 
     public class SpriteRenderer : Renderer
     {
         public Color color = Color.white;
         public Sprite sprite;
-
-        public SpriteRenderer() { }
     }
 
     public class LineRenderer : Renderer
@@ -79,8 +72,6 @@ namespace UnityEngine
         Vector3[] _positions = { Vector3.zero, Vector3.forward }; // a new line renderer has two points, as in Unity
         Color _startColor = Color.white, _endColor = Color.white;
         float _startWidth = 1f, _endWidth = 1f;
-
-        public LineRenderer() { }
 
         public void SetColors(Color start, Color end) { _startColor = start; _endColor = end; }
 
@@ -105,26 +96,16 @@ namespace UnityEngine
         public Vector2 mainTextureOffset;
         public int renderQueue = 2000;
 
-        public Material() { }
-
         public void SetTexture(string propertyName, Texture texture) { _textures[propertyName] = texture; }
     }
 
-    public class Texture : Object
-    {
-        public Texture() { }
-    }
+    public class Texture : Object { }
 
-    public class Sprite : Object
-    {
-        public Sprite() { }
-    }
+    public class Sprite : Object { }
 
     public class Font : Object
     {
         public Material material;
-
-        public Font() { }
     }
 
     /// <summary>3D text; the stand-in keeps the text and its look.</summary>
@@ -137,12 +118,7 @@ namespace UnityEngine
         public int fontSize;
         public float lineSpacing = 1f;
         public TextAnchor anchor;
-
-        public TextMesh() { }
     }
 
-    public class Light : Behaviour
-    {
-        public Light() { }
-    }
+    public class Light : Behaviour { }
 }

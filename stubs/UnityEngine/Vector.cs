@@ -1,7 +1,10 @@
 // Part of the engine stand-in (stubs/UnityEngine): stands in for UnityEngine.Vector3 and Vector2,
 // the engine's float vectors (left-handed: x right, y up, z forward). Real maths, written from the game's calls.
 using System;
-using System.Globalization;
+
+// == and != compare within the engine's tolerance; Equals and GetHashCode are left to the runtime's
+// field-by-field ones (nothing of the game calls them), so the compiler's reminder is turned off.
+#pragma warning disable CS0660, CS0661
 
 namespace UnityEngine
 {
@@ -77,30 +80,37 @@ namespace UnityEngine
 
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
-        /// <summary>Critically damped spring towards target; the change is limited to maxSpeed * smoothTime.</summary>
+        /// <summary>
+        /// One step of deltaTime seconds towards target, as a critically damped spring whose pace is set by
+        /// smoothTime (roughly the time it takes to get there), never faster than maxSpeed.
+        /// currentVelocity is the spring's speed, carried from one call to the next.
+        /// </summary>
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity,
                                          float smoothTime, float maxSpeed, float deltaTime)
         {
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float k = omega * deltaTime;
-            float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-            Vector3 change = current - target;
-            Vector3 goal = target;
-            float maxChange = maxSpeed * smoothTime;
-            if (change.sqrMagnitude > maxChange * maxChange)
-                change = change.normalized * maxChange;
-            target = current - change;
-            Vector3 temp = (currentVelocity + change * omega) * deltaTime;
-            currentVelocity = (currentVelocity - temp * omega) * decay;
-            Vector3 output = target + (change + temp) * decay;
-            // Never overshoot the goal.
-            if (Dot(goal - current, output - goal) > 0f)
+            float settle = Math.Max(smoothTime, 1e-4f);
+            float rate = 2f / settle; // the spring's natural frequency
+
+            // How far the spring is stretched; at most what maxSpeed covers in smoothTime, so that a far
+            // target is chased no faster than that. The spring then pulls towards this nearer point.
+            Vector3 stretch = current - target;
+            float reach = Math.Max(maxSpeed, 0f) * settle;
+            if (stretch.sqrMagnitude > reach * reach) stretch = stretch.normalized * reach;
+            Vector3 rest = current - stretch;
+
+            // The exact motion of x'' = -rate^2 x - 2 rate x' after deltaTime, from stretch x and speed x'.
+            float fade = (float)Math.Exp(-rate * deltaTime);
+            Vector3 push = (currentVelocity + stretch * rate) * deltaTime;
+            Vector3 next = rest + (stretch + push) * fade;
+            currentVelocity = (currentVelocity - push * rate) * fade;
+
+            // A step that would carry it past the target ends on the target, at rest.
+            if (Dot(target - current, next - target) > 0f)
             {
-                output = goal;
-                currentVelocity = deltaTime > 0f ? (output - goal) / deltaTime : zero;
+                next = target;
+                currentVelocity = zero;
             }
-            return output;
+            return next;
         }
 
         internal static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
@@ -120,20 +130,6 @@ namespace UnityEngine
         /// <summary>Equal when the squared distance is below 1e-10, as the engine compares.</summary>
         public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-
-        public override bool Equals(object other)
-        {
-            if (!(other is Vector3)) return false;
-            Vector3 v = (Vector3)other;
-            return x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
-        }
-
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
-        }
     }
 
     public struct Vector2
@@ -162,19 +158,5 @@ namespace UnityEngine
 
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-
-        public override bool Equals(object other)
-        {
-            if (!(other is Vector2)) return false;
-            Vector2 v = (Vector2)other;
-            return x.Equals(v.x) && y.Equals(v.y);
-        }
-
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
-        }
     }
 }
