@@ -10,8 +10,6 @@ public class Flamethrower : Weapon {
 	public Flamethrower(WeaponProperties properties, Transform transform) : base(properties, transform)
 	{
 		flamething = _particleTransform.GetComponentInChildren<FlamethrowerController>();
-		flamething.fireDamageRate = 1/_rateOfFire;
-		flamething.damage = _damage;
 		flamething.timeOnFire = 3.0f;
 		
 		flameLight = flamething.flameLight;
@@ -43,8 +41,6 @@ public class Flamethrower : Weapon {
 			ParticleTransform, ParticleSystem, HitLayers, RateOfFire, ReloadTime, null)
 	{
 		flamething = _particleTransform.GetComponentInChildren<FlamethrowerController>();
-		flamething.fireDamageRate = 1/_rateOfFire;
-		flamething.damage = _damage;
 		flamething.timeOnFire = 3.0f;
 		
 		flameLight = flamething.flameLight;
