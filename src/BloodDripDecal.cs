@@ -58,7 +58,7 @@ public class BloodDripDecal : MonoBehaviour
 					RaycastHit hit;
 					if(Physics.Raycast(transform.position, Vector3.down, out hit, Mathf.Infinity, decalLayers))
 					{
-						int randomDecal = UnityEngine.Random.Range(1, splatterDecals.Length) - 1;
+						int randomDecal = UnityEngine.Random.Range(0, splatterDecals.Length);
 						GameObject myDecal = (GameObject)Instantiate(splatterDecals[randomDecal], 
 							hit.point + hit.normal*heightOffset, Quaternion.identity);
 						myDecal.transform.parent = GameObject.Find("Active Decals").transform;

@@ -140,9 +140,9 @@ public class CameraController : MonoBehaviour
 		Vector3 tempPos = _actualCamera.Position;
 		Quaternion quaternionAngle = Quaternion.AngleAxis(_rotationSpeed * Time.fixedDeltaTime, Vector3.up);
 		
-		Vector3 sourceNewPoint = -_actualCamera.Position;
+		Vector3 sourceNewPoint = _actualCamera.Position;
 		sourceNewPoint = quaternionAngle * sourceNewPoint;
-		_actualCamera.Position = _target.position + sourceNewPoint;
+		_actualCamera.Position = sourceNewPoint;
 
 		
 		Quaternion rotation = Quaternion.Euler(_actualCamera.Rotation);
@@ -178,7 +178,7 @@ public class CameraController : MonoBehaviour
 			
 			float alpha = randomStart + speed * percentComplete;
 			
-			float x = Mathf.PerlinNoise(0, alpha) * 2.0f - 1.0f;
+			float x = Mathf.PerlinNoise(alpha, 0) * 2.0f - 1.0f;
 			float y = Mathf.PerlinNoise(0, alpha) * 2.0f - 1.0f;
 			float z = Mathf.PerlinNoise(0, alpha) * 2.0f - 1.0f;
 			

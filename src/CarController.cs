@@ -367,6 +367,8 @@ public class CarController : MonoBehaviour {
         } else
         {
             currentWeaponIndex = Configuration.Instance.GetWeaponIndex();
+            if (currentWeaponIndex >= _weaponList.weapons.Length || currentWeaponIndex<0)
+                return;
         }
 
         _weaponHolder = FindWeaponHolder();

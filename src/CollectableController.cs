@@ -91,6 +91,8 @@ public class CollectableController : MonoBehaviour {
 				renderer.enabled = false;
 			_isActive = false;
             particleSystem.Emit(60);
+            particleSystem.transform.parent = null;
+            Destroy(particleSystem.gameObject, particleSystem.startLifetime);
 			// Spawned at the world origin with no rotation.
 			Instantiate(PrefabsList.instance.GetEffect(eEffectType.GiftAnimation), Vector3.zero, Quaternion.identity);
 			Destroy(gameObject);

@@ -64,7 +64,7 @@ public class ElectricFieldController : MonoBehaviour {
 
 			for(int j=1;j<segments-1;j++)
 			{
-				Vector3 finalPosition = new Vector3(Random.Range(-xOffset, xOffset), Random.Range(-yOffset, yOffset), j*(lenght/segments) + Random.Range(-zDistanceDifference, zDistanceDifference));
+				Vector3 finalPosition = new Vector3(Random.Range(-xOffset, xOffset), Random.Range(-yOffset, yOffset), j*(lenght/(segments-1)) + Random.Range(-zDistanceDifference, zDistanceDifference));
 				lineRenderers[i].SetPosition(j, finalPosition);
 			}
 		}

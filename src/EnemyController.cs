@@ -1,8 +1,8 @@
 /*
  * Moves an enemy with its rigidbody toward one stored point at a time. SetNextMovePoint pushes
  * points onto a stack, up to movePointMemory, and drops any extra ones. Because it is a stack, the
- * newest point is visited first. UpdateMovement pops the next point once the current one is within
- * 0.01 units, and stops when none are left.
+ * newest point is visited first. UpdateMovement pops the next point when the enemy is not moving yet
+ * or the current one is within 0.01 units, and stops when none are left.
  */
 using UnityEngine;
 using System.Collections;
@@ -35,16 +35,17 @@ public class EnemyController : MonoBehaviour {
 	}
 
 	public void UpdateMovement(float deltaTime) {
-		if(Vector3.Distance(transform.position, _currentMovePoint) < 0.01) {
+		if(!_isMoving || Vector3.Distance(transform.position, _currentMovePoint) < 0.01) {
 			if(_currentMovePoints.Count > 0) {
 				_currentMovePoint = _currentMovePoints.Pop();
+				_isMoving = true;
 			} else {
 				_isMoving = false;
 				return;
 			}
 		}
-		// Speed grows by acceleration on every call, whatever deltaTime is.
-		currentMoveSpeed += acceleration;
+		// Speed grows by acceleration on every call, whatever deltaTime is, up to maxSpeed.
+		currentMoveSpeed = Mathf.Min(currentMoveSpeed + acceleration, maxSpeed);
 		transform.LookAt(_currentMovePoint);
 		rigidbody.velocity = transform.forward * currentMoveSpeed;
 	}

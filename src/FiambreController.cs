@@ -13,6 +13,7 @@ public class FiambreController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		ParticleSystem[] particleSystems = GetComponentsInChildren<ParticleSystem>();
+		childBlood = particleSystems;
 		if(particleSystems.Length > 0) {
 			_originalEmissionRate = particleSystems[0].emissionRate;
 		}

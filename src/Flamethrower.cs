@@ -49,6 +49,15 @@ public class Flamethrower : Weapon {
 			carRigidBody = carController.rigidbody;
 		if(flameLight)
 			flameLight.enabled = false;
+		
+		startAudio = Transform.audio;
+		startAudio.loop = false;
+		
+		loopAudio = (AudioSource)Transform.gameObject.AddComponent(typeof(AudioSource));
+		loopAudio.loop = true;
+		loopAudio.Stop();
+		
+		startAudio.Stop();
 	}
 	
 	protected override void OnFire (float deltaTime)

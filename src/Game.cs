@@ -938,13 +938,13 @@ public class Game : MonoBehaviour
 
         bool updated = Configuration.Instance.GetTotalMeters() + _checkMeters > 1000000 && Configuration.Instance.AchievementTotalMetersCurrent < 5;
 
-        updated = Configuration.Instance.GetTotalMeters() + _checkMeters > 500000 && Configuration.Instance.AchievementTotalMetersCurrent < 4;
+        updated |= Configuration.Instance.GetTotalMeters() + _checkMeters > 500000 && Configuration.Instance.AchievementTotalMetersCurrent < 4;
 
-        updated = Configuration.Instance.GetTotalMeters() + _checkMeters > 250000 && Configuration.Instance.AchievementTotalMetersCurrent < 3;
+        updated |= Configuration.Instance.GetTotalMeters() + _checkMeters > 250000 && Configuration.Instance.AchievementTotalMetersCurrent < 3;
 
-        updated = Configuration.Instance.GetTotalMeters() + _checkMeters > 100000 && Configuration.Instance.AchievementTotalMetersCurrent < 2;
+        updated |= Configuration.Instance.GetTotalMeters() + _checkMeters > 100000 && Configuration.Instance.AchievementTotalMetersCurrent < 2;
 
-        updated = Configuration.Instance.GetTotalMeters() + _checkMeters > 50000 && Configuration.Instance.AchievementTotalMetersCurrent < 1;
+        updated |= Configuration.Instance.GetTotalMeters() + _checkMeters > 50000 && Configuration.Instance.AchievementTotalMetersCurrent < 1;
 
         if (updated)
         {
@@ -966,13 +966,13 @@ public class Game : MonoBehaviour
 
         updated = Configuration.Instance.GetTotalKills() + _checkIncrementalKills > 10000 && Configuration.Instance.AchievementTotalKillsCurrent < 5;
 
-        updated = Configuration.Instance.GetTotalKills() + _checkIncrementalKills > 5000 && Configuration.Instance.AchievementTotalKillsCurrent < 4;
+        updated |= Configuration.Instance.GetTotalKills() + _checkIncrementalKills > 5000 && Configuration.Instance.AchievementTotalKillsCurrent < 4;
 
-        updated = Configuration.Instance.GetTotalKills() + _checkIncrementalKills > 2500 && Configuration.Instance.AchievementTotalKillsCurrent < 3;
+        updated |= Configuration.Instance.GetTotalKills() + _checkIncrementalKills > 2500 && Configuration.Instance.AchievementTotalKillsCurrent < 3;
 
-        updated = Configuration.Instance.GetTotalKills() + _checkIncrementalKills > 1000 && Configuration.Instance.AchievementTotalKillsCurrent < 2;
+        updated |= Configuration.Instance.GetTotalKills() + _checkIncrementalKills > 1000 && Configuration.Instance.AchievementTotalKillsCurrent < 2;
 
-        updated = Configuration.Instance.GetTotalKills() + _checkIncrementalKills > 500 && Configuration.Instance.AchievementTotalKillsCurrent < 1;
+        updated |= Configuration.Instance.GetTotalKills() + _checkIncrementalKills > 500 && Configuration.Instance.AchievementTotalKillsCurrent < 1;
 
         if (updated)
         {

@@ -68,7 +68,7 @@ public class GuiAnimationSides : GUIAnimationController {
                     vectorArray[a,1] = new Vector3(displacement.x, goArray[a].transform.localPosition.y,  goArray[a].transform.localPosition.z);
                     break;
                 case Direction.up:
-	                displacement = Vector3.up*(displacementAmount.y+Mathf.Abs(Mathf.Abs(goArray[a].transform.localPosition.y)-Mathf.Abs(bounds.max.y)));
+	                displacement = Vector3.up*(displacementAmount.y+Mathf.Abs(Mathf.Abs(goArray[a].transform.localPosition.y)-Mathf.Abs(bounds.min.y)));
                     vectorArray[a,1] = new Vector3(goArray[a].transform.localPosition.x, displacement.y,  goArray[a].transform.localPosition.z);
                     break;
                 case Direction.down:

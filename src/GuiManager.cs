@@ -80,6 +80,8 @@ public class GuiManager: MonoBehaviour {
 
 	public bool isPopupShowing{ get { return GUIPopup.activeInHierarchy; } }
 	public GUIType currentGUI {get{return _currentGUI;} set{_currentGUI = value;}} 
+	// With the in-game banner on, the HUD is shown as its banner variant (see ChangeGUIRoutine).
+	private GUIType shownGUI {get{return currentGUI == GUIType.HUD && BxLib.BxAds.BxAds.GetInstance().IsInGameBannerEnabled() ? GUIType.HUDAds : currentGUI;}}
 
 	void Awake(){
 		//List of HUDS
@@ -125,7 +127,7 @@ public class GuiManager: MonoBehaviour {
 		GUIPopup.ShowPopup(messageID, showCancel, acceptCallback, cancelCallback,scale);
 
 		if(currentGUI!= GUIType.None){
-			GUIs[(int)currentGUI].inputActive = false;
+			GUIs[(int)shownGUI].inputActive = false;
 		}	
 	}
 
@@ -137,7 +139,7 @@ public class GuiManager: MonoBehaviour {
 	//This function is called by the GUIPopup, after hiding.
 	public void OnPopupClosed(){
 		if(currentGUI!= GUIType.None){
-			GUIs[(int)currentGUI].inputActive = true;
+			GUIs[(int)shownGUI].inputActive = true;
 		}		
 	}
 

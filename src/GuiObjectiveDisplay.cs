@@ -41,6 +41,7 @@ public class GuiObjectiveDisplay : MonoBehaviour
 		{
 			Destroy(levelBadgeInstance);
 		}
+		_currentLevel = null;
     }
 	
 	void Awake()

@@ -196,7 +196,7 @@ public class GuiScaler : MonoBehaviour
                     {
                         if ((scale > 0f && scale < 1f) || component.scaleUp)
                         {
-                            Vector3 newScale = new Vector3(newBound.size.x/bounds.size.x, newBound.size.y/bounds.size.y, 1f);
+                            Vector3 newScale = component.scaleUp ? new Vector3(newBound.size.x/bounds.size.x, newBound.size.y/bounds.size.y, 1f) : Vector3.one * scale;
                             newScale.z = component.pivot.localScale.z;
                             component.pivot.localScale = newScale;
                         }

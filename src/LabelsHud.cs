@@ -134,6 +134,7 @@ public class LabelsHud : MonoBehaviour {
 			if (_currentLevel == null) {
 				return;
 			}
+			_pendantAchievements = new ArrayList(_currentLevel.achievements);
 		}
 		
 		_elapsedTime += Time.deltaTime;

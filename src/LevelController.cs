@@ -336,7 +336,9 @@ public class LevelController : MonoBehaviour
 
     private void OnDrawGizmos()
     {
-        // Outlines the chunk the next trigger will fill; needs _game, which Start sets.
+        // Outlines the chunk the next trigger will fill once Start has set _game.
+        if (_game == null)
+            return;
         Vector3 center = transform.position + (Vector3.forward * (_difficultySettings.lenght + _difficultySettings.offset) * .5f);
         Vector3 size = new Vector3(_game.roadWidth * 2f - 2, 0, _difficultySettings.lenght + _difficultySettings.offset);
         Vector2 asd = new Vector2(_game.roadWidth * 2f - 2, _difficultySettings.lenght + _difficultySettings.offset);

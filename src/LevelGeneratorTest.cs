@@ -57,10 +57,10 @@ public class LevelGeneratorTest : MonoBehaviour {
 			_level.SpawnTheThings ();
 			if(lastPos.z <= _level._difficultySettings.checkPointDistance) 
 			{
-				Instantiate (_level.GetRandomRoad (), lastPos, new Quaternion (0, 0, 0, 0));
+				Instantiate (_level.GetRandomRoad (), lastPos, Quaternion.identity);
 				lastPos.z += 400f;
 			}
 		}
-		Instantiate (_level.GetRandomRoad (), lastPos, new Quaternion (0, 0, 0, 0));
+		Instantiate (_level.GetRandomRoad (), lastPos, Quaternion.identity);
 	}
 }

@@ -88,7 +88,10 @@ public class LevelModuleController : MonoBehaviour {
 				if(zc) {
 					zc.MoveBoundaries = new Bounds(transform.position + def.position, new Vector3(def.moveBoundsSize.x * moduleBlockSize.x, 0, def.moveBoundsSize.y * moduleBlockSize.y));
 					zc.IAactive = def.ia_active;
-					zc.MaxHealth = zc.baseHealth * zombieLifeMultiplier;
+					if(def.lifeMultiplier != 0 && def.lifeMultiplier != 1)
+						zc.MaxHealth = zc.baseHealth * def.lifeMultiplier;
+					else 
+						zc.MaxHealth = zc.baseHealth * zombieLifeMultiplier;
 					zc.Init();
 				}
 

@@ -21,7 +21,7 @@ public class MissionBriefController : MonoBehaviour
 				foreach (Achievement a in Game.instance.levelController.achievements) 
 				{
                     string achievementDescription = a.type.ToString(Configuration.Instance.currentCulture);
-					achievementDescription.Replace("#", a.quantity.ToString("n0",Configuration.Instance.currentCulture));
+					achievementDescription = achievementDescription.Replace("#", a.quantity.ToString("n0",Configuration.Instance.currentCulture));
 					text.text += achievementDescription + "\n" ;
 					
 					Vector3 position = transform.position + Vector3.down * (float)(i*0.5f);
@@ -45,7 +45,7 @@ public class MissionBriefController : MonoBehaviour
 				foreach (Achievement a in currentLevel.achievements) 
 				{
                     string achievementDescription = a.type.ToString(Configuration.Instance.currentCulture);
-					achievementDescription.Replace("#", a.quantity.ToString("n0",Configuration.Instance.currentCulture));
+					achievementDescription = achievementDescription.Replace("#", a.quantity.ToString("n0",Configuration.Instance.currentCulture));
 					text.text += achievementDescription + "\n" ;
 					
 					Vector3 position = transform.position + Vector3.down * (float)(i*0.5f);

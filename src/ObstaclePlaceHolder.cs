@@ -45,8 +45,8 @@ public class ObstaclePlaceHolder : MonoBehaviour {
 	}
 
 	private void CreateObstacles() {
-		foreach(Transform child in transform) {
-			DestroyImmediate(child.gameObject);
+		for(int i = transform.childCount - 1; i >= 0; i--) {
+			DestroyImmediate(transform.GetChild(i).gameObject);
 		}
 
 		GameObject obs = Instantiate(obstacles[Random.Range(0, obstacles.Count)], transform.position, transform.rotation) as GameObject;
@@ -78,7 +78,7 @@ public class ObstaclePlaceHolder : MonoBehaviour {
 				}
 			}
 
-			Vector3 cubeSize = new Vector3(obstacleSize.x * moduleController.moduleBlockSize.x, 2.0f, obstacleSize.y * moduleController.moduleBlockSize.x);
+			Vector3 cubeSize = new Vector3(obstacleSize.x * moduleController.moduleBlockSize.x, 2.0f, obstacleSize.y * moduleController.moduleBlockSize.y);
 			
 			if(transform.childCount == 0) {
 				Gizmos.DrawCube(Vector3.up, cubeSize);

@@ -85,7 +85,8 @@ public class PrefabsList : MonoBehaviour {
 				tmp = go;
 			}
 		}
-		tmp = PlayerCars[(int)pType];
+		if (tmp == null)
+			tmp = PlayerCars[(int)pType];
 		return tmp;
 	}
 }

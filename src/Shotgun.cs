@@ -47,8 +47,9 @@ public class Shotgun : Weapon {
 					ZombieController zombie = go.GetComponentInParent<ZombieController>();
 					if(zombie) 
 					{
+						bool wasDead = zombie.isDead();
 						zombie.GotShot(_damage, hit.point, realFire.normalized);
-						if(zombie.isDead()) {
+						if(!wasDead && zombie.isDead()) {
 							Game.instance.achievements[(int)_killAchievement].quantity++;
 						}
 					}

@@ -79,6 +79,8 @@ public class TapToDestroy : MonoBehaviour
 
 	void OnDestroy()
 	{
+		if (isQuitting)
+			return;
 		if (stopGameplay)
 		{
 			Game.instance.SetGameState(eGameState.Resume, false);

@@ -24,6 +24,7 @@ public class TextFadeOut : MonoBehaviour {
             if(meshrenderer && meshrenderer.materials.Length > 1) {
                 iconMaterial = meshrenderer.materials[1];
                 if(iconMaterial) {
+                    newIconColor = iconMaterial.color;
                     updateIconMaterial = true;
                 }
             }

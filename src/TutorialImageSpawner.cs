@@ -41,7 +41,7 @@ public class TutorialImageSpawner : MonoBehaviour {
 
 	void OnDestroy()
 	{
-		if(setTurnMode)
+		if(setTurnMode && !collider.enabled)
 		{
 			Configuration.Instance.setTurnMode(previousInput);
 			HUDController hud = GameObject.FindObjectOfType<HUDController>();

@@ -322,8 +322,9 @@ public class Weapon {
 			if(hud) {
 				hud.reloadingIndicator.animation.Play();
 				// The last entry in _audioClips serves as the reload sound, and it plays only when
-				// a LabelsHud was found.
-				transform.audio.PlayOneShot(_audioClips[_audioClips.Length - 1]);
+				// a LabelsHud was found and the weapon has clips (the per-value constructor gives none).
+				if(_audioClips != null)
+					transform.audio.PlayOneShot(_audioClips[_audioClips.Length - 1]);
 			} 
 		}
 	}
@@ -342,7 +343,8 @@ public class Weapon {
 		LabelsHud hud = Object.FindObjectOfType<LabelsHud>();
 		if(hud) {
 			hud.reloadingIndicator.animation.Play();
-			transform.audio.PlayOneShot(_audioClips[_audioClips.Length - 1]);
+			if(_audioClips != null)
+				transform.audio.PlayOneShot(_audioClips[_audioClips.Length - 1]);
 		}
 	}
 

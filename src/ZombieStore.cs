@@ -181,20 +181,20 @@ public class ZombieStore : Store
 
     /// <summary>
     /// Converts every box held in currencies[1] into 250 units of currencies[0], e.g. 4 boxes give
-    /// 1000, and resets both currencies[1] and the count in currencies[2] to zero. The final Give
-    /// is the base one, so no save or change event follows it here.
+    /// 1000, and resets both currencies[1] and the count in currencies[2] to zero. The Give is the
+    /// base one, so it saves nothing; the change events follow it, with the new balances.
     /// </summary>
     public void ExchangeBoxes()
     {
         float quantity = currencies[ 1 ].Stock;
         currencies[ 1 ].Stock = 0;
         currencies[ 2 ].Stock = 0;
+        base.Give( currencies[ 0 ], quantity * 250 );
         
         if ( OnCashChanged != null ) {
             OnCashChanged( currencies[ 0 ] );
             OnCashChanged( currencies[ 1 ] );
         }
-        base.Give( currencies[ 0 ], quantity * 250 );
     }
 
     /// <summary>

@@ -154,15 +154,15 @@ namespace Market {
             errorMsg = string.Empty;
 
             StreamReader sr = new StreamReader(fullPath);
+            string data = sr.ReadToEnd();
+            sr.Close();
             // If parsing yields null, m_root becomes null while the section references keep
             // pointing at the previous tree.
-            m_root = JSON.Parse(sr.ReadToEnd());
+            m_root = JSON.Parse(data);
             if (m_root != null) {
                 m_currencies = m_root["Currencies"];
                 m_products = m_root["Products"];
             }
-
-            sr.Close();
 
             return true;
         }
@@ -175,15 +175,17 @@ namespace Market {
             errorMsg = string.Empty;
 
             string fullPath = Path.Combine(Application.persistentDataPath, m_filePath);
-            StreamWriter sw = new StreamWriter(fullPath);
 
             if (m_root != null) {
+                StreamWriter sw = new StreamWriter(fullPath);
                 // Writes the compact single-line form, with every scalar quoted as a string.
                 sw.Write(m_root.ToString());
                 sw.Close();
             }
             else {
+                errorMsg = "m_root null";
                 Debug.Log("m_root null");
+                return false;
             }
 
             return true;

@@ -68,6 +68,8 @@ namespace Market
         {
             OpenIABEventManager.billingSupportedEvent -= OnBillingSupported;
             OpenIABEventManager.billingNotSupportedEvent -= OnBillingNotSupported;
+            OpenIABEventManager.queryInventorySucceededEvent -= QueryInventorySucceded;
+            OpenIABEventManager.queryInventoryFailedEvent -= QueryInventoryFailed;
             OpenIAB.unbindService();
         }
 
@@ -93,6 +95,8 @@ namespace Market
             }
             m_queryInventoryCallback = callback;
             m_queryInventoryProductIds = ids;
+            OpenIABEventManager.queryInventorySucceededEvent -= QueryInventorySucceded;
+            OpenIABEventManager.queryInventoryFailedEvent -= QueryInventoryFailed;
             OpenIABEventManager.queryInventorySucceededEvent += QueryInventorySucceded;
             OpenIABEventManager.queryInventoryFailedEvent += QueryInventoryFailed;
             OpenIAB.queryInventory(ids);
