@@ -187,6 +187,7 @@ namespace GameTests
                 m.zombieLifeMultiplier = 0.8f;
                 m.obstacleList.Add(new ObstaclePositionDef { position = new Vector3(3, 0, 200), rotation = new Vector3(0, 90, 0), obstacles = new List<GameObject> { barrel } });
                 m.zombieList.Add(new ZombiePositionDef { position = new Vector3(-2, 0, 300), zombies = new List<GameObject> { zombie } });
+                m.zombieList.Add(new ZombiePositionDef { position = new Vector3(2, 0, 400), zombies = new List<GameObject> { zombie }, lifeMultiplier = 1.5f });
             });
             Game game = World(mission: mission);
             game.currentLevel = 1;
@@ -210,6 +211,8 @@ namespace GameTests
             Drive(car, 220);
             Assert.Equal(new Vector3(-2, 0, 360), reused.transform.position);
             Assert.Equal(new[] { 80f, 80f }, new[] { reused.MaxHealth, Get<float>(reused, "_currentHealth") });
+            Drive(car, 320); // the next entry has a life multiplier of its own
+            Assert.Equal(150f, UnityEngine.Object.FindObjectsOfType<ZombieController>().Single(z => z != reused && z.GetComponent<PoolObject>().IsActive).MaxHealth);
             reused.MaxHealth = 200; // as an endless repeat leaves it
             reused.GetComponent<PoolObject>().IsActive = false;
             game.levelController.GenerateZombiesImmediate();
@@ -269,6 +272,12 @@ namespace GameTests
             car.transform.position = new Vector3(0, 0, 300);
             Frames(1);
             Assert.Equal(0f, car.rigidbody.velocity.x);
+
+            // a spawner that sets touch buttons and is never entered leaves the player's turn mode alone
+            Configuration.Instance.setTurnMode(eInputMode.turnAccelerometer);
+            UnityEngine.Object.Destroy(Make("turnImage", g => Set(g.GetComponent<TutorialImageSpawner>(), "setTurnMode", true), typeof(BoxCollider), typeof(TutorialImageSpawner)));
+            Frames(1);
+            Assert.Equal(eInputMode.turnAccelerometer, Configuration.Instance.GetTurnMode());
             Assert.Empty(EngineLoop.Errors);
         }
 

@@ -353,6 +353,12 @@ namespace GameTests
             Assert.True(badge.isUnlocked);
             Assert.True(game.playerCar.Stopped);
 
+            manager.ChangeGUI(GUIType.InAppStore); // hidden, then back to the same mission: the badge is there again
+            Assert.True(Shown(GUIType.InAppStore));
+            manager.ChangeGUIBack();
+            Assert.True(Shown(GUIType.MissionBrief));
+            Assert.Equal(1, info.Find("Icon").GetComponentInChildren<LevelButtonController>().level);
+
             Click(brief, "Back");
             Assert.True(Shown(GUIType.LevelSelection));
             Assert.False(brief.activeSelf);

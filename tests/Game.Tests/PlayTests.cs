@@ -324,6 +324,19 @@ namespace GameTests
             Assert.True(laser.enabled);
             Assert.Equal(5, plasma.CurrentAmmo);
 
+            // Built value by value, with no clip list: the flamethrower plays the sound its object holds, and an emptied clip reloads under the HUD.
+            hud.gameObject.SetActive(true);
+            Transform torch = Gun(eWeaponType.FlameThrower, false).transform;
+            torch.audio.clip = Clips(1)[0];
+            WeaponProperties tp = torch.GetComponent<WeaponController>().weaponProperties;
+            Flamethrower perValue = new Flamethrower(torch, 2, 10, 40, 1, 5, tp.Muzzle, tp.PivotX, tp.PivotY, tp.ParticleTransform, tp.ParticleSystem, 0, 4, 1);
+            perValue.FirePressed = true;
+            perValue.Update(1 / 32f);
+            Assert.True(torch.audio.isPlaying);
+            for (int f = 0; f < 8; f++) perValue.Update(1 / 32f);
+            Assert.Equal(0, perValue.CurrentAmmo);
+            Assert.False(torch.audio.isPlaying);
+
             WeaponController aimed = Gun(eWeaponType.Machinegun, false).GetComponent<WeaponController>();
             Transform yaw = aimed.weaponProperties.PivotY;
             aimed.SetAutoAim(2, 4, 10);
@@ -453,6 +466,24 @@ namespace GameTests
         }
 
         [Fact]
+        public void An_enemy_drives_to_its_stored_points_newest_first_no_faster_than_its_top_speed()
+        {
+            EnemyController enemy = Make("enemy", typeof(Rigidbody), typeof(HealthController), typeof(EnemyController)).GetComponent<EnemyController>();
+            enemy.transform.position = new Vector3(10, 0, 0);
+            enemy.maxSpeed = 3;
+            enemy.acceleration = 1;
+            enemy.SetNextMovePoint(new Vector3(10, 0, 20));
+            enemy.SetNextMovePoint(new Vector3(10, 0, 5));
+            for (int i = 0; i < 5; i++) enemy.UpdateMovement(0.1f);
+            Assert.Equal(new Vector3(10, 0, 5), enemy._currentMovePoint);
+            Assert.Equal(3f, enemy.rigidbody.velocity.z, 3);
+            Assert.Equal(3f, enemy.rigidbody.velocity.magnitude, 3);
+            enemy.transform.position = new Vector3(10, 0, 5);
+            enemy.UpdateMovement(0.1f);
+            Assert.Equal(new Vector3(10, 0, 20), enemy._currentMovePoint);
+        }
+
+        [Fact]
         public void The_camera_follows_its_target_with_the_chosen_setting_and_shakes()
         {
             World();
@@ -478,6 +509,11 @@ namespace GameTests
             Assert.True(shake > 0.01f);
             Frames(10);
             Assert.Equal(new Vector3(2, 6, 108), cam.transform.position);
+
+            cam.RotateAroundTarget(); // the offset turns about the car and keeps its length
+            Frames(1);
+            Assert.Equal(new Vector3(0, 6, -12).magnitude, (cam.transform.position - car.position).magnitude, 3);
+            Assert.True(cam.transform.position.x < 2f);
             Assert.Empty(EngineLoop.Errors);
         }
 
@@ -519,8 +555,24 @@ namespace GameTests
             vfx.EnemyRagdollExplosion(game.playerCar.transform, p, 100, 3, ragdoll, 2);
             vfx.Clear();
             Assert.Same(tank.transform, flame.transform.parent);
+
+            // A blood effect's particles thin out; a fading text keeps its icon's colour and fades it with the text.
+            ParticleSystem drops = Make("blood", g => Child(g, "drops", typeof(ParticleSystem)), typeof(FiambreController)).GetComponentInChildren<ParticleSystem>();
+            drops.emissionRate = 10;
+            Material icon = new Material { color = Color.red };
+            TextFadeOut coin = Make("coin", g =>
+            {
+                GameObject text = Child(g, "text", typeof(TextMesh), typeof(MeshRenderer));
+                text.renderer.materials = new[] { new Material(), icon };
+                Set(SceneDefaults(text.AddComponent<TextFadeOut>()), "hasIcon", true);
+            }, typeof(Animation)).GetComponentInChildren<TextFadeOut>();
+            coin.textAlpha = 0.5f;
+            coin.Initialize(Color.white, "+50", 1, 1);
+            Assert.Equal(new Color(1, 0, 0, 0.5f), icon.color);
+
             Frames(100);
             Assert.False(flame.GetComponent<PoolObject>().IsActive);
+            Assert.InRange(drops.emissionRate, 0.1f, 9f);
             Assert.Empty(EngineLoop.Errors);
         }
     }

@@ -57,6 +57,23 @@ namespace GameTests
             }, typeof(LevelModuleController));
         }
 
+        /// <summary>The HUD's labels, bars and indicators; gives the kills, score and distance texts.</summary>
+        static TextMesh[] Labels(LabelsHud labels)
+        {
+            GameObject h = labels.gameObject;
+            TextMesh[] texts = Texts(h, 3);
+            Set(labels, "LabelKills", texts[0]);
+            Set(labels, "LabelScore", texts[1]);
+            Set(labels, "LabelDistance", texts[2]);
+            Set(labels, "LabelAchievement", Multi(h));
+            Get<MultilanguageTextMesh>(labels, "LabelAchievement").gameObject.AddComponent<Animation>();
+            Set(labels, "healthBar", h.transform);
+            labels.reloadingIndicator = Child(h, "reload", typeof(Animation));
+            Child(labels.reloadingIndicator, "icon");
+            labels.ammoBar = Child(h, "ammo", typeof(Animation));
+            return texts;
+        }
+
         /// <summary>The scene: prefabs list, store, effects, audio, pool, camera, the screens and Game; then one frame (main menu).</summary>
         void Scene(float cash, params Achievement[] objectives)
         {
@@ -125,16 +142,7 @@ namespace GameTests
             GameObject h = Off("HUD", typeof(HUDController), typeof(LabelsHud));
             hud = h.GetComponent<HUDController>();
             LabelsHud labels = h.GetComponent<LabelsHud>();
-            hudLabels = Texts(h, 3);
-            Set(labels, "LabelKills", hudLabels[0]);
-            Set(labels, "LabelScore", hudLabels[1]);
-            Set(labels, "LabelDistance", hudLabels[2]);
-            Set(labels, "LabelAchievement", Multi(h));
-            Get<MultilanguageTextMesh>(labels, "LabelAchievement").gameObject.AddComponent<Animation>();
-            Set(labels, "healthBar", h.transform);
-            labels.reloadingIndicator = Child(h, "reload", typeof(Animation));
-            Child(labels.reloadingIndicator, "icon");
-            labels.ammoBar = Child(h, "ammo", typeof(Animation));
+            hudLabels = Labels(labels);
             Set(hud, "_labelController", labels);
             GameObject[] o = Objs(h, 4);
             GameObject[] blood = Objs(h, 4, typeof(Animation));
@@ -235,6 +243,12 @@ namespace GameTests
             Assert.Equal("3", hudLabels[0].text);
             Assert.Equal("160", hudLabels[1].text);
             Assert.Equal("400", hudLabels[2].text);
+
+            LabelsHud early = Off("early", typeof(LabelsHud)).GetComponent<LabelsHud>(); // a HUD that updates before any Initialize
+            TextMesh[] earlyLabels = Labels(early);
+            early.gameObject.SetActive(true);
+            Frames(1);
+            Assert.Equal("3", earlyLabels[0].text);
             Assert.Empty(EngineLoop.Errors);
         }
 

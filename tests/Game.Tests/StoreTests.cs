@@ -63,6 +63,14 @@ namespace GameTests
             Assert.True(again.IsEquipped(again.FindProduct("CarBuggy")));
             Assert.Equal(1f, again.FindProduct("CarF150").Quantity);
             Assert.Equal(1f, again.FindProduct("Machinegun").Quantity);
+
+            // a file that reads as nothing is not written over, and the save says it failed
+            File.WriteAllText(Path.Combine(DataPath, "store.json"), " ");
+            StorageSJSON storage = again.GetComponent<StorageSJSON>();
+            string error;
+            Assert.True(storage.Read(out error));
+            Assert.False(storage.Save(out error));
+            Assert.Equal(" ", File.ReadAllText(Path.Combine(DataPath, "store.json")));
             Assert.Empty(EngineLoop.Errors);
         }
 
