@@ -288,7 +288,7 @@ public class Game : MonoBehaviour
         if (_debugMode)
             return;
 
-        _achievements = new Achievement[34];
+        _achievements = new Achievement[(int)AchievementType.maxAchievements];
 
         for (int i = 0; i < _achievements.Length; i++)
         {
@@ -924,17 +924,17 @@ public class Game : MonoBehaviour
 
     void UpdateInGamePlayerCarData()
     {
-        float check = playerCar.speedometer.Distance;
+        float distanceThisFrame = playerCar.speedometer.Distance;
 
-        _distance += check;
+        _distance += distanceThisFrame;
         _achievements[(int)AchievementType.metersWithOutPickup].quantity = Mathf.Max(_achievements[(int)AchievementType.metersWithOutPickup].quantity, (int)playerCar.distanceWithoutPickUp);
         _achievements[(int)AchievementType.metersWithoutCrash].quantity = Mathf.Max(_achievements[(int)AchievementType.metersWithoutCrash].quantity, (int)playerCar.distanceWithoutCrash);
 
         _achievements[(int)AchievementType.metersTotal].quantity = (int)_distance;
 
-        _score += check * _pointsPerDistance;
+        _score += distanceThisFrame * _pointsPerDistance;
 
-        _checkMeters += check;
+        _checkMeters += distanceThisFrame;
 
         bool updated = Configuration.Instance.GetTotalMeters() + _checkMeters > 1000000 && Configuration.Instance.AchievementTotalMetersCurrent < 5;
 
