@@ -258,9 +258,9 @@ public class GUIOptionsController : GuiBehaviour {
 	void setAutoAim(int level){
 		Configuration.Instance.SetAutoAim (level);
 		CarController cCont = null;
-		GameObject p = GameObject.FindWithTag ("PlayerCar");
-		if (p) {
-			cCont = p.GetComponent<CarController> ();
+		GameObject playerCar = GameObject.FindWithTag ("PlayerCar");
+		if (playerCar) {
+			cCont = playerCar.GetComponent<CarController> ();
 		}
 		if (cCont) {
 			cCont.SetAutoAimLevel (level);

@@ -32,13 +32,13 @@ public class GuiMainMenu : GuiBehaviour, IBXListener {
 			//Busy code checking if there is gift boxes to exchange!
 			if ((ZombieStore.instance.FindCurrency("GiftBox").Stock) > 0) {
 				
-				string language;
-				language = BxAds.GetInstance().GetLanguageValue("lblUnusedGiftBoxes");
-				float percent;
-				percent = (ZombieStore.instance.FindCurrency("GiftBox").Stock);
-				language = language.Replace("#g", percent.ToString("n0"));
-				language = language.Replace("#c", (percent*250.0f).ToString("n0"));
-				GuiManager.instance.ShowPopup(language, false, ZombieStore.instance.ExchangeBoxes,null,2.0f);
+				string message;
+				message = BxAds.GetInstance().GetLanguageValue("lblUnusedGiftBoxes");
+				float giftBoxes;
+				giftBoxes = (ZombieStore.instance.FindCurrency("GiftBox").Stock);
+				message = message.Replace("#g", giftBoxes.ToString("n0"));
+				message = message.Replace("#c", (giftBoxes*250.0f).ToString("n0"));
+				GuiManager.instance.ShowPopup(message, false, ZombieStore.instance.ExchangeBoxes,null,2.0f);
 			}
         } else {
             BxAds.GetInstance().RemoveListener(this);
