@@ -244,8 +244,7 @@ public class GuiManager: MonoBehaviour {
     IEnumerator ChangeSceneCoroutine(string sceneName) {
 		sceneCurtain.gameObject.SetActive(true);
 		yield return StartCoroutine(sceneCurtain.FadeInCoroutine(1f));
-        AsyncOperation async = Application.LoadLevelAsync(sceneName);
-		yield return async;
+        yield return Application.LoadLevelAsync(sceneName);
 		yield return StartCoroutine(sceneCurtain.FadeOutCoroutine(1f));
 		sceneCurtain.gameObject.SetActive(false);
     }
