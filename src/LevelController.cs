@@ -341,7 +341,7 @@ public class LevelController : MonoBehaviour
             return;
         Vector3 center = transform.position + (Vector3.forward * (_difficultySettings.lenght + _difficultySettings.offset) * .5f);
         Vector3 size = new Vector3(_game.roadWidth * 2f - 2, 0, _difficultySettings.lenght + _difficultySettings.offset);
-        Vector2 asd = new Vector2(_game.roadWidth * 2f - 2, _difficultySettings.lenght + _difficultySettings.offset);
+        Vector2 flatSize = new Vector2(_game.roadWidth * 2f - 2, _difficultySettings.lenght + _difficultySettings.offset);
         Gizmos.DrawWireCube(center, size);
     }
 }

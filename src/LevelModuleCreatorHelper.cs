@@ -128,17 +128,17 @@ public class LevelModuleCreatorHelper : MonoBehaviour {
 		Debug.Log("Reading Obstacles");
 		levelModuleController.obstacleList = new List<ObstaclePositionDef>();
 			
-		ObstaclePlaceHolder zp = null;
+		ObstaclePlaceHolder op = null;
 
 		foreach(Transform tf in transform) {
-			if((zp = tf.GetComponent<ObstaclePlaceHolder>()) != null) {
+			if((op = tf.GetComponent<ObstaclePlaceHolder>()) != null) {
 				ObstaclePositionDef def = new ObstaclePositionDef();
 				def.obstacles = new List<GameObject>();
-				def.obstacles.AddRange(zp.obstacles);
+				def.obstacles.AddRange(op.obstacles);
 				def.position = tf.localPosition;
 				def.rotation = tf.localRotation.eulerAngles;
-				def.randRotation = zp.randRotation;
-				def.canFlip = zp.canFlip;
+				def.randRotation = op.randRotation;
+				def.canFlip = op.canFlip;
 				levelModuleController.obstacleList.Add(def);
 			}
 		}

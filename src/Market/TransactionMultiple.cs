@@ -48,16 +48,16 @@ namespace Market {
 		}
 
 		protected void SetTransactions(IEnumerable<ITransaction> transactions){
-			int l = 0;
+			int count = 0;
             IEnumerator<ITransaction> enumerator = transactions.GetEnumerator();
             while (enumerator.MoveNext()) {
-                l++;
+                count++;
             }
-            m_transactions = new ITransaction[l];
-            l = 0;
+            m_transactions = new ITransaction[count];
+            count = 0;
             foreach (ITransaction item in transactions)
             {
-                m_transactions[l++] = item;
+                m_transactions[count++] = item;
             }
 		}
 		
