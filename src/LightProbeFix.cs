@@ -53,8 +53,7 @@ public class LightProbeFix : MonoBehaviour
 		OldAwake();
 		if (lightProbeAnchor) 
 		{
-			GameObject g = lightProbeAnchor;
-			Destroy (g);
+			Destroy (lightProbeAnchor);
 		}
 		
 		lightProbeAnchor = new GameObject ();
