@@ -14,7 +14,7 @@ namespace Market {
     public class Store : MonoBehaviour {
 
         /// <summary>
-        /// Assigned through Current; the test store sets it to itself in Start.
+        /// Assigned through Current; ZombieStore and MyStoreTest set it to themselves in Start.
         /// </summary>
         private static Store g_current;
 
