@@ -87,10 +87,10 @@ public class RocketController : MonoBehaviour {
 					if(controller.isDead()){
 						if(!_iceExplosion){
 							controller.ExplodeForceFire(this.transform.position, 50000f, _radius);
-							Game.instance.achievements[32].quantity ++;
+							Game.instance.achievements[(int)AchievementType.killRocketLauncher].quantity ++;
 						}else{
 							controller.ExplodeForce(this.transform.position, 50000f, _radius, 0);
-							Game.instance.achievements[33].quantity ++;
+							Game.instance.achievements[(int)AchievementType.killSnowCannon].quantity ++;
 						}
 					}
 				}

@@ -74,27 +74,27 @@ public class VFXController : MonoBehaviour {
         _activeRagdolls = new GameObject("Active Ragdolls");
         _activeRagdolls.transform.parent = this.transform;
 
-        GameObject _bloodSplash = Instantiate(_particleList[1]) as GameObject;
+        GameObject _bloodSplash = Instantiate(_particleList[(int)eEffectType.BloodSplash]) as GameObject;
         Destroy(_bloodSplash.GetComponent<PoolObject>()); // Destroy the pool object.
         _bloodSplash.transform.parent = _activeParticles.transform;
         _bloodSplashSystem = _bloodSplash.GetComponent<ParticleSystem>();
 
-        GameObject _littleExplosion = Instantiate(_particleList[4]) as GameObject;
+        GameObject _littleExplosion = Instantiate(_particleList[(int)eEffectType.Explosion]) as GameObject;
         Destroy(_littleExplosion.GetComponent<PoolObject>()); // Destroy the pool object.
         _littleExplosion.transform.parent = _activeParticles.transform;
         _littleExplosionSystem = _littleExplosion.GetComponent<ParticleSystem>();
 
-        GameObject _bloodSquirt = Instantiate(_particleList[0]) as GameObject;
+        GameObject _bloodSquirt = Instantiate(_particleList[(int)eEffectType.BloodSquirt]) as GameObject;
         Destroy(_bloodSquirt.GetComponent<PoolObject>()); // Destroy the pool object.
         _bloodSquirt.transform.parent = _activeParticles.transform;
         _bloodSquirtSystem = _bloodSquirt.GetComponent<ParticleSystem>();
 
-        GameObject _carExplosion = Instantiate(_particleList[5]) as GameObject;
+        GameObject _carExplosion = Instantiate(_particleList[(int)eEffectType.CarExplosion]) as GameObject;
         _carExplosion.transform.parent = _activeParticles.transform;
         Destroy(_carExplosion.GetComponent<PoolObject>()); // Destroy the pool object.
         _carExplosionSystem = _carExplosion.GetComponent<ParticleSystem>();
 
-        GameObject _sparks = Instantiate(_particleList[2]) as GameObject;
+        GameObject _sparks = Instantiate(_particleList[(int)eEffectType.Sparks]) as GameObject;
         _sparks.transform.parent = _activeParticles.transform;
         Destroy(_sparks.GetComponent<PoolObject>()); // Destroy the pool object.
         _sparksSystem = _sparks.GetComponent<ParticleSystem>();
@@ -130,12 +130,12 @@ public class VFXController : MonoBehaviour {
     {
 		Vector3 worldPos = GuiManager.instance.guiCamera.ScreenToWorldPoint(position);
 		worldPos.z = 1f;
-		GameObject cimb = GlobalPool.instance.GetElement(PrefabsList.instance.GetEffect(eEffectType.ComboTextFade), worldPos, Quaternion.identity, false);
-		MultilanguageTextMesh txt = cimb.GetComponentInChildren<MultilanguageTextMesh>();
+		GameObject comboText = GlobalPool.instance.GetElement(PrefabsList.instance.GetEffect(eEffectType.ComboTextFade), worldPos, Quaternion.identity, false);
+		MultilanguageTextMesh txt = comboText.GetComponentInChildren<MultilanguageTextMesh>();
 		txt.SetFont();
-		TextFadeOut fade = cimb.GetComponentInChildren<TextFadeOut>();
+		TextFadeOut fade = comboText.GetComponentInChildren<TextFadeOut>();
 		fade.Initialize(color, text, charSize, fadeTime);
-        cimb.GetComponent<PoolObject>().SetInactiveInTime(2f);
+        comboText.GetComponent<PoolObject>().SetInactiveInTime(2f);
     }
 
 	/// <summary>
@@ -148,12 +148,12 @@ public class VFXController : MonoBehaviour {
         Vector3 screenPos = Camera.main.WorldToScreenPoint(position);
         Vector3 worldPos = GuiManager.instance.guiCamera.ScreenToWorldPoint(screenPos);
         worldPos.z = 1f;
-        GameObject cimb = GlobalPool.instance.GetElement(PrefabsList.instance.GetEffect(eEffectType.ComboTextFade), worldPos, Quaternion.identity, false);
-        MultilanguageTextMesh txt = cimb.GetComponentInChildren<MultilanguageTextMesh>();
+        GameObject comboText = GlobalPool.instance.GetElement(PrefabsList.instance.GetEffect(eEffectType.ComboTextFade), worldPos, Quaternion.identity, false);
+        MultilanguageTextMesh txt = comboText.GetComponentInChildren<MultilanguageTextMesh>();
         txt.SetFont();
-		TextFadeOut fade = cimb.GetComponentInChildren<TextFadeOut>();
+		TextFadeOut fade = comboText.GetComponentInChildren<TextFadeOut>();
 		fade.Initialize(color, text, charSize, fadeTime);
-		cimb.GetComponent<PoolObject>().SetInactiveInTime(2f);
+		comboText.GetComponent<PoolObject>().SetInactiveInTime(2f);
     }
 
     /// <summary>
@@ -184,7 +184,7 @@ public class VFXController : MonoBehaviour {
     {
         // Uses the same flame prefab as CarExplosion. The flame is parented to the target so it
         // follows it, and point and size are in the target's local space.
-        GameObject flame = GlobalPool.instance.GetElement(_particleList[3], false);
+        GameObject flame = GlobalPool.instance.GetElement(_particleList[(int)eEffectType.Flames], false);
         flame.transform.parent = targetTransform;
         flame.transform.localRotation = Quaternion.identity;
         flame.transform.localPosition = point;
@@ -216,7 +216,7 @@ public class VFXController : MonoBehaviour {
     public void GoreExplosion(Vector3 point)
     {
         // Instantiated fresh on every call instead of pooled, and destroyed 3 seconds later.
-        GameObject goreExplosion = Instantiate(PrefabsList.instance.GetEffectsList()[7], point, Quaternion.Euler(270, 0, 0)) as GameObject;
+        GameObject goreExplosion = Instantiate(PrefabsList.instance.GetEffectsList()[(int)eEffectType.GoreSplash], point, Quaternion.Euler(270, 0, 0)) as GameObject;
         Destroy(goreExplosion, 3);
     }
 
@@ -270,7 +270,7 @@ public class VFXController : MonoBehaviour {
 
         // The flame stays attached to the car and is returned through flameEffect so the caller
         // can keep track of it.
-        GameObject flame = GlobalPool.instance.GetElement(_particleList[3], false);
+        GameObject flame = GlobalPool.instance.GetElement(_particleList[(int)eEffectType.Flames], false);
         flame.transform.parent = car.transform;
 		flame.transform.localPosition = bc.center;
 		flame.transform.localRotation = Quaternion.identity;
@@ -313,7 +313,7 @@ public class VFXController : MonoBehaviour {
 		_carExplosionSystem.particleSystem.Emit(1);
 		_carExplosionSystem.transform.parent = tmpParent;
 		
-		GameObject flame = GlobalPool.instance.GetElement(_particleList[3], false);
+		GameObject flame = GlobalPool.instance.GetElement(_particleList[(int)eEffectType.Flames], false);
 		flame.transform.parent = car.transform;
 		flame.transform.localPosition = bc.center;
 		flame.transform.localRotation = Quaternion.identity;
@@ -332,7 +332,7 @@ public class VFXController : MonoBehaviour {
         // Created on the first ice explosion and reused after that.
         if (_iceExplosionSystem == null)
         {
-            GameObject exp = Instantiate(_particleList[10]) as GameObject;
+            GameObject exp = Instantiate(_particleList[(int)eEffectType.IceExplosion]) as GameObject;
             Destroy(exp.GetComponent<PoolObject>()); // Destroy the pool object.
             exp.transform.parent = _activeParticles.transform;
             _iceExplosionSystem = exp.GetComponent<ParticleSystem>();
