@@ -66,21 +66,21 @@ public class MyStoreTest : Store {
         storage.Read(out errorMsg);
 
         foreach (Product p in products) {
-            Product p2 = storage.GetProduct(p.Id);
+            Product savedProduct = storage.GetProduct(p.Id);
             // Saved amounts are added on top of the inspector quantity rather than replacing it: a
             // product set to 1 with 3 saved ends at 4. Entries absent from the file come back as
             // zero, which Give rejects, so they change nothing.
-            Give(p, p2.Quantity);
+            Give(p, savedProduct.Quantity);
 
             // Equip succeeds only if the quantity is now above zero.
-            if (p2.Equipped) {
+            if (savedProduct.Equipped) {
                 Equip(p);
             }
         }
 
         foreach(Currency c in currencies) {
-            Currency c2 = storage.GetCurrency(c.Id);
-            Give(c, c2.Stock);
+            Currency savedCurrency = storage.GetCurrency(c.Id);
+            Give(c, savedCurrency.Stock);
         }
     }
 

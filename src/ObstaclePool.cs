@@ -19,8 +19,8 @@ public class ObstaclePool : MonoBehaviour
 	// Use this for initialization
 	void Awake ()
 	{
-		GameObject temp		= new GameObject("Obstacle Pool");
-		GameObject temp2	= new GameObject("Enemy Pool");
+		GameObject obstaclePool	= new GameObject("Obstacle Pool");
+		GameObject enemyPool	= new GameObject("Enemy Pool");
 		cleanUpTimer = CleanUpTime;
 	}
 	
