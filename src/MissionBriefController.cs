@@ -24,7 +24,7 @@ public class MissionBriefController : MonoBehaviour
 					achievementDescription = achievementDescription.Replace("#", a.quantity.ToString("n0",Configuration.Instance.currentCulture));
 					text.text += achievementDescription + "\n" ;
 					
-					Vector3 position = transform.position + Vector3.down * (float)(i*0.5f);
+					Vector3 position = transform.position + Vector3.down * (i*0.5f);
 					if(a.quantity == game.achievements[(int)a.type].quantity) {
 						Instantiate(onIcon, position, Quaternion.identity);
 					}
@@ -48,7 +48,7 @@ public class MissionBriefController : MonoBehaviour
 					achievementDescription = achievementDescription.Replace("#", a.quantity.ToString("n0",Configuration.Instance.currentCulture));
 					text.text += achievementDescription + "\n" ;
 					
-					Vector3 position = transform.position + Vector3.down * (float)(i*0.5f);
+					Vector3 position = transform.position + Vector3.down * (i*0.5f);
 					if(a.quantity == game.achievements[(int)a.type].quantity) {
 						Instantiate(onIcon, position, Quaternion.identity);
 					}

@@ -21,15 +21,11 @@ public class PoolArray {
     public GameObject GetRandomElement(bool getOnlyPooled)
     {
         int _index = Random.Range(0, _poolArray.Length);
-        GameObject go = _poolArray[_index].GetElement(getOnlyPooled);
-
-        return go;
+        return _poolArray[_index].GetElement(getOnlyPooled);
     }
     public GameObject GetElement(int index, bool getOnlyPooled)
     {
-        GameObject go = _poolArray[index].GetElement(getOnlyPooled);
-
-        return go;
+        return _poolArray[index].GetElement(getOnlyPooled);
     }
 
     public void CleanUpInactives()

@@ -171,9 +171,7 @@ public class TextMeshTranslator : MonoBehaviour
             break;
         }
 
-		string textValue = BxLib.BxAds.BxAds.GetInstance().GetLanguageValue(_stringID);
-
-		textMesh.text = textValue;
+		textMesh.text = BxLib.BxAds.BxAds.GetInstance().GetLanguageValue(_stringID);
         
         ResizeText();
 
