@@ -457,8 +457,8 @@ public class Weapon {
 					// Mathf.LerpAngle clamps t to 1; with speed 5 and deltaTime 0.02, the pitch
 					// closes 10% of the remaining gap each frame. Only x changes, so yaw stays
 					// under SetAim's control.
-					float roll = Mathf.LerpAngle(previousRotation.x, _pivotX.localRotation.eulerAngles.x, deltaTime * _autoAimSpeed);
-					_pivotX.localRotation = Quaternion.Euler(roll, previousRotation.y, previousRotation.z);
+					float pitch = Mathf.LerpAngle(previousRotation.x, _pivotX.localRotation.eulerAngles.x, deltaTime * _autoAimSpeed);
+					_pivotX.localRotation = Quaternion.Euler(pitch, previousRotation.y, previousRotation.z);
 				}
 			}
 
@@ -486,8 +486,8 @@ public class Weapon {
 					previousRotation = _pivotX.localRotation.eulerAngles;
 					point = hit.point + Vector3.up * (_pivotX.position.y - _muzzle.position.y);
 					_pivotX.LookAt(point);
-					float roll = Mathf.LerpAngle(previousRotation.x, _pivotX.localRotation.eulerAngles.x, deltaTime * _autoAimSpeed);
-					_pivotX.localRotation = Quaternion.Euler(roll, previousRotation.y, previousRotation.z);
+					float pitch = Mathf.LerpAngle(previousRotation.x, _pivotX.localRotation.eulerAngles.x, deltaTime * _autoAimSpeed);
+					_pivotX.localRotation = Quaternion.Euler(pitch, previousRotation.y, previousRotation.z);
 				} else {
 					_currentTarget = null;
 				}
