@@ -280,11 +280,11 @@ public class ZombieController : MonoBehaviour {
 	/// </summary>
 	/// <returns>Direction to run away</returns>
 	public Vector3 PickDirection(Vector2 rangeBottomLeft, Vector2 rangeTopRight) {
-		var oracle = rigidbody.position;
+		var randomPoint = rigidbody.position;
 
-		oracle.x += Random.Range(rangeBottomLeft.x, rangeTopRight.x);
-		oracle.z += Random.Range(rangeBottomLeft.y, rangeTopRight.y);
-		return (rigidbody.position - oracle).normalized;
+		randomPoint.x += Random.Range(rangeBottomLeft.x, rangeTopRight.x);
+		randomPoint.z += Random.Range(rangeBottomLeft.y, rangeTopRight.y);
+		return (rigidbody.position - randomPoint).normalized;
 	}
 
 	public void ExplodeForceFire(Vector3 explosionPoint, float force, float radius) {
@@ -375,7 +375,7 @@ public class ZombieController : MonoBehaviour {
 				game.kills++;
 				game.OnZombieKill();
 				game.achievements[(int)runOverAchievementType].quantity++;
-				game.achievements[11].quantity++;
+				game.achievements[(int)AchievementType.runOverZTotal].quantity++;
 				game.killScore += _killPoints;
 				if(game.gameState == eGameState.Play) {
 					_audioSource.PlayOneShot(_deathClips[Random.Range(0, _deathClips.Length)]);
@@ -481,10 +481,10 @@ public class ZombieController : MonoBehaviour {
 							playerCar.AttachedEnemies.Add(this);
 
 							game.achievements[(int)pickUpAchievementType].quantity++;
-							game.achievements[17].quantity++;
+							game.achievements[(int)AchievementType.pickUpZTotal].quantity++;
 
-							if(game.achievements[21].quantity < playerCar.distanceWithoutPickUp) {
-								game.achievements[21].quantity = (int)playerCar.distanceWithoutPickUp;
+							if(game.achievements[(int)AchievementType.metersWithOutPickup].quantity < playerCar.distanceWithoutPickUp) {
+								game.achievements[(int)AchievementType.metersWithOutPickup].quantity = (int)playerCar.distanceWithoutPickUp;
 							}
 							playerCar.distanceWithoutPickUp = 0;
 							_state = eEnemy.Attached;
@@ -920,7 +920,7 @@ public class ZombieController : MonoBehaviour {
 				game.kills++;
 				game.OnZombieKill();
 				game.achievements[(int)killAchievementType].quantity++;
-				game.achievements[5].quantity++;
+				game.achievements[(int)AchievementType.killZTotal].quantity++;
 				game.killScore += _killPoints;
 				float timeScale = Mathf.Lerp(1, 0.25f, Mathf.Abs(transform.position.z - _playerCar.transform.position.z) / 50);
 
@@ -1036,9 +1036,9 @@ public class ZombieController : MonoBehaviour {
 				game.kills++;
 				game.OnZombieKill();
 				game.achievements[(int)killAchievementType].quantity++;
-				game.achievements[5].quantity++;
+				game.achievements[(int)AchievementType.killZTotal].quantity++;
 				game.killScore += _killPoints;
-				game.achievements[30].quantity++;
+				game.achievements[(int)AchievementType.killFlamethrower].quantity++;
 				float timeScale = Mathf.Lerp(1, 0.25f, Mathf.Abs(transform.position.z - _playerCar.transform.position.z) / 50);
 
 				VFXController.instance.ComboTextFadeEffect("<quad material=1 size=00  x=.65 y=1.4 width=.7 height=.45 />" + Mathf.Floor(_killPoints * Game.instance.moneyPerPoint).ToString(Configuration.Instance.currentCulture), timeScale * 0.7f, transform.position + Vector3.up * 3, Common.greenColor);
