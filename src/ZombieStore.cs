@@ -142,7 +142,7 @@ public class ZombieStore : Store
     /// </summary>
     private void GiveStarterProducts() 
     {
-        //Unlock Sport Car if not unlocked
+        //Unlock CarF150 if not unlocked
         Product product = Current.FindProduct (ePlayerCarType.CarF150.ToString());
         if (!product.IsBought()) {
             Current.Give( product, 1);
@@ -173,8 +173,7 @@ public class ZombieStore : Store
         ZombieProduct product = FindProduct(id) as ZombieProduct;
         Currency exchange = product != null ? FindCurrency(product.CurrencyId) : null;
         if ( product != null && exchange != null ) {
-            TransactionVirtual t = new TransactionVirtual(product.Price, 1, product, exchange, true);
-            return t;
+            return new TransactionVirtual(product.Price, 1, product, exchange, true);
         }
         return null;
     }
@@ -224,8 +223,7 @@ public class ZombieStore : Store
             if (quantity >= product.MaxLevel)
                 return null;
             quantity ++;
-            TransactionVirtual t = new TransactionVirtual(product.Price*quantity, 1, product, exchange, false);
-            return t;
+            return new TransactionVirtual(product.Price*quantity, 1, product, exchange, false);
         }
         return null;
     }
@@ -249,8 +247,7 @@ public class ZombieStore : Store
             if (quantity >= product.MaxLevel)
                 return null;
             quantity ++;
-            TransactionVirtual t = new TransactionVirtual(product.Price*quantity, 1, product, exchange, false);
-            return t;
+            return new TransactionVirtual(product.Price*quantity, 1, product, exchange, false);
         }
         return null;
     }

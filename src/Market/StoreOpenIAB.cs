@@ -20,12 +20,12 @@ namespace Market
             set { m_marketKey = value; }
         }
         /// <summary>
-        /// Gets a value indicating whether this OpenIabStore is initialized.
+        /// Gets a value indicating whether this StoreOpenIAB is initialized.
         /// </summary>
         /// <value><c>true</c> if initialized; otherwise, <c>false</c>.</value>
         public bool initialized { get { return m_initialized; } }
         /// <summary>
-        /// Initialize this OpenIabStore.
+        /// Initialize this StoreOpenIAB.
         /// </summary>
         public void Initialize()
         {

@@ -4,7 +4,7 @@ using System;
 namespace Market
 {
     /// <summary>
-    /// Timed rewars without StoreBehaviour reference.
+    /// Timed rewars without Store reference.
     /// </summary>
     public class TimedGift : MonoBehaviour
     {
