@@ -537,17 +537,17 @@ public class CarController : MonoBehaviour {
             }
 
             if (rotation.z > 80 && rotation.z <= 180) {
-                _game.achievements[19].quantity += 1;
-                if (_game.achievements[20].quantity <= distanceWithoutCrash)
-                    _game.achievements[20].quantity = (int)distanceWithoutCrash;
+                _game.achievements[(int)AchievementType.rollOver].quantity += 1;
+                if (_game.achievements[(int)AchievementType.metersWithoutCrash].quantity <= distanceWithoutCrash)
+                    _game.achievements[(int)AchievementType.metersWithoutCrash].quantity = (int)distanceWithoutCrash;
                 distanceWithoutCrash = 0;
                 Crash();
             }
 
             else if (rotation.z > 180 && rotation.z < 280) {
-                _game.achievements[19].quantity += 1;
-                if (_game.achievements[20].quantity <= distanceWithoutCrash)
-                    _game.achievements[20].quantity = (int)distanceWithoutCrash;
+                _game.achievements[(int)AchievementType.rollOver].quantity += 1;
+                if (_game.achievements[(int)AchievementType.metersWithoutCrash].quantity <= distanceWithoutCrash)
+                    _game.achievements[(int)AchievementType.metersWithoutCrash].quantity = (int)distanceWithoutCrash;
                 distanceWithoutCrash = 0;
                 Crash();
             }
@@ -618,11 +618,11 @@ public class CarController : MonoBehaviour {
             }
             _isCrashed = true;
         }
-		if (_game.achievements[20].quantity <= distanceWithoutCrash)
-			_game.achievements[20].quantity = (int)distanceWithoutCrash;
+		if (_game.achievements[(int)AchievementType.metersWithoutCrash].quantity <= distanceWithoutCrash)
+			_game.achievements[(int)AchievementType.metersWithoutCrash].quantity = (int)distanceWithoutCrash;
 		distanceWithoutCrash=0;
-		if (_game.achievements[21].quantity < distanceWithoutPickUp)
-			_game.achievements[21].quantity=(int)distanceWithoutPickUp;
+		if (_game.achievements[(int)AchievementType.metersWithOutPickup].quantity < distanceWithoutPickUp)
+			_game.achievements[(int)AchievementType.metersWithOutPickup].quantity=(int)distanceWithoutPickUp;
 		distanceWithoutPickUp=0;
 
         AudioController.instance.PlayBigCrash(Vector3.zero);
@@ -771,9 +771,9 @@ public class CarController : MonoBehaviour {
             ObstacleController obstacle = col.gameObject.GetComponent<ObstacleController>();
             if (obstacle && obstacle.doesDamage && obstacle.isActive && !_isCrashed) {
                 obstacle.transform.parent.gameObject.SendMessage("OnChildCollision");
-                _game.achievements[18].quantity++;
-                if (_game.achievements[20].quantity <= distanceWithoutCrash)
-                    _game.achievements[20].quantity = (int)distanceWithoutCrash;
+                _game.achievements[(int)AchievementType.crash].quantity++;
+                if (_game.achievements[(int)AchievementType.metersWithoutCrash].quantity <= distanceWithoutCrash)
+                    _game.achievements[(int)AchievementType.metersWithoutCrash].quantity = (int)distanceWithoutCrash;
                 distanceWithoutCrash = 0;
                 //Shake Camera
                 Camera.main.GetComponent<CameraController>().ShakeCamera(0.6f, 0.8f, 6f);

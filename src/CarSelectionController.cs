@@ -108,7 +108,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
 	{
 		_boughtCarsCount = 0;
 
-		for(int i = 0; i < 7; i++)
+		for(int i = 0; i < (int)ePlayerCarType.MaxCars; i++)
 		{
 			Market.Product p = Market.Store.Current.FindProduct(((ePlayerCarType)i).ToString());
 			if(p.IsBought())
@@ -117,7 +117,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
 
 		_boughtWeaponsCount = 0;
 
-		for(int i = 0; i < 8; i++)
+		for(int i = 0; i < (int)eWeaponType.MaxWeapons; i++)
 		{
 			Market.Product p = Market.Store.Current.FindProduct(((eWeaponType)i).ToString());
 			if(p.IsBought())
@@ -721,9 +721,8 @@ public class CarSelectionController : MonoBehaviour, IBXListener
 		{
 			float angle = pointerDrag.deltaPosition.x * 0.5f;
 			angle *= 0.015f;
-			float delta = angle;
 
-			_mainCamera.Rotate(delta);
+			_mainCamera.Rotate(angle);
 		}
 	}
 
@@ -731,7 +730,7 @@ public class CarSelectionController : MonoBehaviour, IBXListener
 	{
 		_selectedCarType += jump;
 
-		if((int)_selectedCarType >= 7)
+		if((int)_selectedCarType >= (int)ePlayerCarType.MaxCars)
 		{
 			_selectedCarType = ePlayerCarType.CarF150;
 		}
