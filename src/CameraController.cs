@@ -109,9 +109,8 @@ public class CameraController : MonoBehaviour
 		newPosition.y = _actualCamera.Position.y;
 		newPosition.z = _target.position.z + _actualCamera.Position.z;
 		newPosition.x = Mathf.Clamp(newPosition.x, -9.3f, 9.3f);
-		Vector3 shakeOffset = _shakeOffset;
 		
-		transform.position = newPosition + shakeOffset;
+		transform.position = newPosition + _shakeOffset;
 
 
 

@@ -19,7 +19,7 @@ public class CollectableAnimation : MonoBehaviour {
 	public bool _fadeOut = false;
 	private bool _faded = false;
 
-	private Camera mainCamera;
+	private Camera guiCamera;
 	private Vector3 offset;
 	private bool giveCash = false;
 
@@ -28,14 +28,14 @@ public class CollectableAnimation : MonoBehaviour {
 	{
 		if (pivot == null) pivot = transform; // If no Pivot is specified at the inspector, the pivot it is the object transform
 
-		mainCamera = GuiManager.instance.guiCamera;
+		guiCamera = GuiManager.instance.guiCamera;
 
 		// The player car's position, raised by one unit, is turned into viewport coordinates.
 		// Those are mapped back through the GUI camera, and z is fixed at 5.
 		Vector3 mPlayer = Camera.main.WorldToViewportPoint(Game.instance.playerCar.transform.position + Vector3.up);
-        Vector3 or1 = mainCamera.ViewportToWorldPoint(mPlayer); 
-		or1.z = 5f;
-		transform.position = or1;
+        Vector3 guiPosition = guiCamera.ViewportToWorldPoint(mPlayer); 
+		guiPosition.z = 5f;
+		transform.position = guiPosition;
 
         AudioController.instance.PlayGiftBox();
 
@@ -72,11 +72,11 @@ public class CollectableAnimation : MonoBehaviour {
 		// replaced by a fixed z of 5 just below.
 		if(!giveCash)
 		{	
-			finalPosition = mainCamera.ViewportToWorldPoint(new Vector3(0.1f, 0.5f, -5f)); // Goes to the left silver boxes hud
+			finalPosition = guiCamera.ViewportToWorldPoint(new Vector3(0.1f, 0.5f, -5f)); // Goes to the left silver boxes hud
 		}
 		else
 		{
-			finalPosition = mainCamera.ViewportToWorldPoint(new Vector3(0.5f, 1.2f, -5f)); // Goes to the gold boxes hud
+			finalPosition = guiCamera.ViewportToWorldPoint(new Vector3(0.5f, 1.2f, -5f)); // Goes to the gold boxes hud
 		}
 		finalPosition.z = 5f;
 	

@@ -91,7 +91,7 @@ public class Configuration
 
             if (OnLanguageChanged != null)
             {
-                OnLanguageChanged((int)_currentLanguage);
+                OnLanguageChanged(_currentLanguage);
             }
         }
     }
@@ -113,7 +113,7 @@ public class Configuration
 		_inputMode.accelerateMode = (eInputMode)PlayerPrefs.GetInt("AccelerationMode", (int)eInputMode.AUTO);
         _playerCarType = (ePlayerCarType)PlayerPrefs.GetInt("PlayerCar", (int)ePlayerCarType.CarF150);
         _weaponType = (eWeaponType)PlayerPrefs.GetInt("Weapon", (int)eWeaponType.Machinegun);
-        _weaponIndex = (int)PlayerPrefs.GetInt("Weapon", 0);
+        _weaponIndex = PlayerPrefs.GetInt("Weapon", 0);
         _soundEnabled = PlayerPrefs.GetInt("Sound", 1) == 1 ? true : false;
         _musicEnabled = PlayerPrefs.GetInt("Music", 1) == 1 ? true : false;
 		_autoAimMode = PlayerPrefs.GetInt ("AutoAimMode", 1);
@@ -180,23 +180,23 @@ public class Configuration
 
     public void UpdateAchievementLevels()
     {
-        if (_totalMeters >= 1000 * 1000)
+        if (_totalMeters >= Common.AchievementValueTotalMeters5)
         {
             AchievementTotalMetersCurrent = 5;
         }
-        else if (_totalMeters >= 500 * 1000)
+        else if (_totalMeters >= Common.AchievementValueTotalMeters4)
         {
             AchievementTotalMetersCurrent = 4;
         }
-        else if (_totalMeters >= 250 * 1000)
+        else if (_totalMeters >= Common.AchievementValueTotalMeters3)
         {
             AchievementTotalMetersCurrent = 3;
         }
-        else if (_totalMeters >= 100 * 1000)
+        else if (_totalMeters >= Common.AchievementValueTotalMeters2)
         {
             AchievementTotalMetersCurrent = 2;
         }
-        else if (_totalMeters >= 50 * 1000)
+        else if (_totalMeters >= Common.AchievementValueTotalMeters1)
         {
             AchievementTotalMetersCurrent = 1;
         }
@@ -261,8 +261,7 @@ public class Configuration
     public void SetTutorialShown(bool value)
     {
         _tutorialShown = value;
-        int pValue = value == true ? 1 : 0;
-        PlayerPrefs.SetInt("TutorialShown", pValue);
+        PlayerPrefs.SetInt("TutorialShown", value == true ? 1 : 0);
     }
 
     private void LoadMissionData()
@@ -275,8 +274,7 @@ public class Configuration
         for (int i = 0; i < _missionData.Length; ++i)
         {
             string key = "Mission" + i.ToString("n0", Instance.currentCulture);
-            int starsValue = PlayerPrefs.GetInt(key, -1);
-            _missionData[i].stars = starsValue;
+            _missionData[i].stars = PlayerPrefs.GetInt(key, -1);
         }
     }
 
@@ -570,8 +568,6 @@ public class Configuration
 
 	public bool getShowUnlockGui()
 	{
-		bool showGui = false;
-
-		return showGui;
+		return false;
 	}
 }
